@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ClothingItemIdentifier : MonoBehaviour
+{
+   public int uid;
+   public CostumeItemTypes type;
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Overall chase phase; NotStarted is the default value of a new field.
+/// </summary>
+public enum CopChaseState
+{
+    NotStarted,
+    NormalChase,
+    SportsChase,
+    Busted,
+    RacingCop
+}

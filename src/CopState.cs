@@ -1,0 +1,12 @@
+/// <summary>
+/// Cop behaviour phases, ending in either Busted or CopsEvaded.
+/// </summary>
+public enum CopState
+{
+    InitialRecording,
+    GetBack,
+    Following,
+    Fallback,
+    Busted,
+    CopsEvaded
+}

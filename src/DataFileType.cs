@@ -1,0 +1,15 @@
+/// <summary>
+/// Data files loaded at startup, one per content table.
+/// </summary>
+public enum DataFileType  
+{
+    ControlMechanics,
+    Vehicles,
+    SportsCars,
+    ClothingTops,    
+    ClothingBottom,
+    ClothingAccessories,
+    ClothingFootwear,
+    Missions,
+    Races,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Rideable animals, ordered differently from AngryType.
+/// </summary>
+public enum NormalVehicleType
+{
+    Elephant,
+    Bull,
+    Ostrich    
+}

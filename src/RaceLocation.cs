@@ -1,0 +1,8 @@
+/// <summary>
+/// Places a race can be held.
+/// </summary>
+public enum RaceLocation
+{
+    City,
+    Desert
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Two reaction types shown in play.
+/// </summary>
+public enum WTFAngryType 
+{
+    WTF,
+    Angry
+}
