@@ -51,7 +51,7 @@ public class Character : MonoBehaviour {
         SetLassoDifficulty();
         // Other states do no per-frame work here. While mounted, the AttachPoint parent carries
         // the player.
-        if(playerState == PlayerState.InVehicle){
+        if(playerState == PlayerState.Mounted){
 
         }else if( playerState == PlayerState.InJump){
             SetPlayerPositionWhileJumping();

@@ -4,6 +4,7 @@
 public enum CopChaseState
 {
     NotStarted,
+    StartingCopChase,
     NormalChase,
     SportsChase,
     Busted,

@@ -29,7 +29,7 @@ public class CurrencyManager
             balanceChangedEvent(givenCost);
         }
 
-        if (givenCost.Currency == CurrencyType.Cash)
+        if (givenCost.Currency == CurrencyType.Standard)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             parameters.Add("amount", givenCost.Amount);
@@ -54,7 +54,7 @@ public class CurrencyManager
         MissionEvent missionEvent = new MissionEvent(MissionEventType.Spend, missionEventData);
         ProgressManager.MissionsManager.HandleEvent(missionEvent);
 
-        if (givenCost.Currency == CurrencyType.Cash)
+        if (givenCost.Currency == CurrencyType.Standard)
         {
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             parameters.Add("amount", givenCost.Amount);

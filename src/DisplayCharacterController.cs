@@ -144,7 +144,7 @@ public class DisplayCharacterController : MonoBehaviour
                 }
             }
 
-            if (items[i].type == CostumeItemTypes.Accessory)
+            if (items[i].type == CostumeItemTypes.Accessories)
             {
                 if (equipedIdAccessories == items[i].uid)
                 {

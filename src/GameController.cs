@@ -22,6 +22,7 @@ public class GameController : MonoBehaviour {
 	private RaceEventItem currentRaceEventItem;
 	private bool firebaseCallbackShown;
 	public int carID;
+	public int raceMenu;
 	private MenuType menuType;
 
 	void Awake () {

@@ -2216,6 +2216,7 @@ public class GameplayManager : MonoBehaviour
 		ingameMenuController.ResumeFromAnyMenu();
 		if (startedFromMenu)
 		{
+			ingameTracker.ContinueUsed();
 			if (!isFromAd)
 			{
 				Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -2497,6 +2498,11 @@ public class GameplayManager : MonoBehaviour
 			ingameTracker.PlayerQuitRace();
 		}
 		MainMenu();
+	}
+
+	public void PrematureEndRace()
+	{
+		MainMenuFromRacePause();
 	}
 
 	public void MainMenu()

@@ -38,7 +38,7 @@ public class GearItem : MonoBehaviour
         affordImage.SetActive(false);
         
         //Set the types
-        if (types == CostumeItemTypes.Accessory)
+        if (types == CostumeItemTypes.Accessories)
         {
             accessoryImage.SetActive(true);
         }else if (types == CostumeItemTypes.Bottom)

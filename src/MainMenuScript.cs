@@ -63,7 +63,7 @@ public class MainMenuScript : BaseMenu
         gearTutorial.SetActive(false);
         // Exactly one tutorial step runs per Enable. Stages not listed here, such as
         // UnlockComplete, show no tutorial and no badges.
-        if (GameController.instance.tutorialManager.GetTutorialStage() == TutorialStage.NewbieTutorial)
+        if (GameController.instance.tutorialManager.GetTutorialStage() == TutorialStage.ShowStory)
             {
             visitMenuIndicator.SetCurrentCar();
             carSpottedController.SetCurrentCar(InventoryManager.SportsCars.LastUnlockedSportsCarID);

@@ -60,6 +60,7 @@ public class MenuController : MonoBehaviour {
         {
             menusList[i].Init();
         }
+        EventManager.StartListening(Constants.EVENT_SHOW_MENU, data => ShowMenu((MenuType)data));
         ShowMenu(GameController.instance.GetMenuType());
         ratingsPopup.SetActive(false);
     }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using P31Extensions;
-public enum MissionStatus { Unspecified, Active, Completed, RewardCollected };
 
 [Serializable]
 public class Mission : IParsedObject
@@ -153,7 +152,7 @@ public class Mission : IParsedObject
             Dictionary<string, object> logParams = new Dictionary<string, object>();
 			logParams.Add(key: "mission_id", value: uid.ToString());
 
-            AnalyticsManager.instance.LogCustomEvent(customEventName: CustomAnalyticsEvent.mission_completed.ToString(), parameters: logParams);
+            AnalyticsManager.instance.LogCustomEvent(eventName: CustomAnalyticsEvent.mission_completed.ToString(), eventData: logParams);
 
             // This compares the mission ID with the last index of the full list, so it only fires
             // when the mission with the highest ID in the list completes.
@@ -161,7 +160,7 @@ public class Mission : IParsedObject
             {
                 
                 Dictionary<string, object> logParamsAllMissions = new Dictionary<string, object>();
-                AnalyticsManager.instance.LogCustomEvent(customEventName: CustomAnalyticsEvent.all_missions_completed.ToString(), parameters: logParamsAllMissions);
+                AnalyticsManager.instance.LogCustomEvent(eventName: CustomAnalyticsEvent.all_missions_completed.ToString(), eventData: logParamsAllMissions);
             }
 
             MissionAccomplished();

@@ -1,25 +1,6 @@
 using UnityEngine;
 using System;
 
-/// <summary>
-/// Missions store these values and compare them, so new entries belong before NumberOfEventTypes
-/// and existing ones should keep their order.
-/// </summary>
-public enum MissionEventType
-{ 
-	Unspecified, 
-	CollectInGameplay,		// Cash, Box
-	CollectDailyRewardBonus,
-	CompleteWeeklyRace,
-	Score, 
-	Evade,
-	JumpOn, 		// jump off 8 cars in one run.	Cars, Other Players
-	KnockOn, 		// knocked-off 8 cars			Cars, Other Players
-	FinishRace, 
-	Buy, 			// Coins, PremiumCurrency, CarParts, Car, Skin
-	Upgrade,
-	NumberOfEventTypes
-};
 
 [Serializable]
 public class MissionEvent

@@ -1,18 +1,6 @@
 using UnityEngine;
 using System;
 
-public enum MissionEventDataType
-{
-	Unspecified,
-	Currency,
-	MysteryBox,
-	Obstacle,
-	TrafficVehicle,	// Normal/ Opponent Cars - Can be jumped before they collide (Similar to Obstacle)
-	RacePosition,
-	Car,
-	Skin,
-	NumberOfDataTypes
-};
 
 [Serializable]
 public class MissionEventData

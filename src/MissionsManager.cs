@@ -7,7 +7,7 @@ public class MissionsManager
 {
 	/// <summary>
 	/// The list order sets which mission activates next, because ActivateNextMission takes the
-	/// first Unspecified mission in this list.
+	/// first Unstarted mission in this list.
 	/// </summary>
 	List<Mission> allMissions; // Should only get Ordered List
 	List<Mission> activeMissions; // Should only get Ordered List
@@ -70,7 +70,7 @@ public class MissionsManager
 			logParams.Add(key: "reward_amount", value: givenMission.Reward.Amount);
 			logParams.Add(key: "reward_currency", value: givenMission.Reward.Currency.ToString());
 
-			AnalyticsManager.instance.LogCustomEvent(customEventName: CustomAnalyticsEvent.mission_reward_collected.ToString(), parameters: logParams);
+			AnalyticsManager.instance.LogCustomEvent(eventName: CustomAnalyticsEvent.mission_reward_collected.ToString(), eventData: logParams);
 
 			SaveMissionsProgressToDisk();
 		}
@@ -97,7 +97,7 @@ public class MissionsManager
 			logParams.Add(key: "cost_amount", value: thisMission.SkipCost.Amount);
 			logParams.Add(key: "cost_currency", value: thisMission.SkipCost.Currency.ToString());
 
-			AnalyticsManager.instance.LogCustomEvent(customEventName: CustomAnalyticsEvent.mission_skipped.ToString(), parameters: logParams);
+			AnalyticsManager.instance.LogCustomEvent(eventName: CustomAnalyticsEvent.mission_skipped.ToString(), eventData: logParams);
 
 			return true;
         }
@@ -116,7 +116,7 @@ public class MissionsManager
 
         for(int i = 0; i < allMissions.Count; i++)
         {
-            if(allMissions[i].Status == MissionStatus.Unspecified)
+            if(allMissions[i].Status == MissionStatus.Unstarted)
             {
                 allMissions[i].ActivateMission();
 

@@ -4,5 +4,8 @@
 public enum RaceLocation
 {
     City,
-    Desert
+    Desert,
+    Day,
+    Night,
+    Snow
 }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// Race map menu: scrolls the event slots, shows locked or unlocked race details, charges entry or
 /// expedite costs and starts the race.
 /// </summary>
-public class RaceMenuScript : BaseMenu
+public partial class RaceMenuScript : BaseMenu
 {
     [SerializeField]
     private GameObject mapView;
@@ -44,6 +44,7 @@ public class RaceMenuScript : BaseMenu
     public override void Init()
     {
         base.Init();
+        EventManager.StartListening(Constants.EVENT_SHOW_POPUP, data => { object[] popup = data as object[]; if (popup != null && (PopupType)popup[0] == PopupType.FINAL_RACE_LOADOUT) ShowFinalRace((RaceEventItem)popup[1]); });
         // Slots are collected from the hierarchy here, so the serialized list is replaced and slot
         // order follows child order.
         raceEventSlots = new List<RaceEventButton>(GetComponentsInChildren<RaceEventButton>());
@@ -144,7 +145,7 @@ public class RaceMenuScript : BaseMenu
         Debug.Log("DEBUG: Starting: " + myFinalRace.GetLogString());
         // The fee is deducted only after both checks pass, and loading is shown before the race
         // state changes.
-        if (InventoryManager.Currencies.CanAfford(myFinalRace.EntryFee) && (InventoryManager.SportsCars.GetCarForID(myFinalRace.RequiredCarIDToUse).status >= CarStatus.Owned))
+        if (InventoryManager.Currencies.CanAfford(myFinalRace.EntryFee) && (InventoryManager.SportsCars.GetCarForID(myFinalRace.RequiredCarIDToUse).status >= SportsCarStatus.Repaired))
         {
             menuController.ShowMenu(MenuType.LoadingScreen);
 
@@ -157,7 +158,7 @@ public class RaceMenuScript : BaseMenu
         {
             ShowPurchaseNonSuccessful(true);
         }
-        else if (InventoryManager.SportsCars.GetCarForID(myFinalRace.RequiredCarIDToUse).status < CarStatus.Owned)
+        else if (InventoryManager.SportsCars.GetCarForID(myFinalRace.RequiredCarIDToUse).status < SportsCarStatus.Repaired)
         {
             ShowPurchaseNonSuccessful(false);
         }

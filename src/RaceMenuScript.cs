@@ -7,9 +7,8 @@ using UnityEngine.UI;
 /// Race event map: fills event containers from the active events, drives the location tabs and
 /// opens the loadout popup for unlocked events.
 /// </summary>
-public class RaceMenuScript : BaseMenu
+public partial class RaceMenuScript : BaseMenu
 {
-    public Sprite[] RaceRewardsIcons;
     public Sprite[] neon;
     public Sprite[] snow;
     public Sprite[] desert;
@@ -181,23 +180,6 @@ public class RaceMenuScript : BaseMenu
                 desertUp.SetActive(true);
                 break;
         }
-    }
-
-    public void ShowFinalRace(RaceEventItem eventItem)
-    {
-        // The tutorial stage is completed before the lock check, so it advances even if the event
-        // is locked.
-        if (GameController.instance.tutorialManager.GetTutorialStage() == TutorialStage.RaceTime) {
-            GameController.instance.tutorialManager.CompleteCurrentStage();
-        }
-
-        if (!eventItem.IsUnlocked)
-        {
-            Debug.Log("DEBUG: Select race failed! Event is locked!");
-            return;
-        }
-
-        EventManager.TriggerEvent(Constants.EVENT_SHOW_POPUP, new object[]{ PopupType.FINAL_RACE_LOADOUT, eventItem});
     }
 
     /// <summary>

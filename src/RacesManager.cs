@@ -12,6 +12,8 @@ public class RacesManager
 	//
 	private List<RaceEventItem> allEvents;
 	public List<RaceEventItem> AllEvents { get { return this.allEvents; } }
+	public List<RaceEventItem> EventsList { get { return this.allEvents; } }
+	public List<RaceEventItem> ActiveEvents { get { return this.allEvents.FindAll( e => e.IsUnlocked ); } }
 
 
 	// constructors;

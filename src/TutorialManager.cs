@@ -66,6 +66,12 @@ public class TutorialManager : MonoBehaviour
         PlayerPrefs.SetInt("TutorialStagePP", (int) tutorialStageToSet);
     }
 
+    public void CompleteCurrentStage() {
+        if (tutorialStage < TutorialStage.TutorialComplete) {
+            SetTutorialStage(tutorialStage + 1);
+        }
+    }
+
     public TutorialStage GetTutorialStage() {
         return tutorialStage;
     }

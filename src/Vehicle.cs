@@ -242,7 +242,7 @@ public class Vehicle : MonoBehaviour {
 			wantedSpeed = 0f;
 			currentSpeed = 0f;
 		}
-		else if (mountedState == MountedState.NotMounted) {
+		else if (mountedState == MountedState.Free) {
 			wantedSpeed = normalSpeed;
 			currentSpeed = normalSpeed;
 		}
@@ -803,7 +803,7 @@ public class Vehicle : MonoBehaviour {
 	}
 
 	void SpawnWTFAngry(WTFAngryType wtfAngryType) {
-		if (wtfAngryType == WTFAngryType.Random) {
+		if (wtfAngryType == WTFAngryType.WTF) {
 			wtfAngry = Instantiate(GameplayManager.vehicleManager.GetWTF());
 		}
 		else if (wtfAngryType == WTFAngryType.Angry) {
@@ -989,7 +989,7 @@ public class Vehicle : MonoBehaviour {
 			float objectInFrontSpeed = 0f;
 			if (objectInFront.GetComponent<Vehicle>()) {
 				objectInFrontSpeed = objectInFront.GetComponent<Vehicle>().GetWantedSpeed();
-				if (objectInFront.GetComponent<Vehicle>().GetMountedState() != MountedState.NotMounted) {
+				if (objectInFront.GetComponent<Vehicle>().GetMountedState() != MountedState.Free) {
 					return;
 				}
 			}

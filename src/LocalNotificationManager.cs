@@ -1,0 +1,48 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Hands local notifications to the device's notification service. A notification with the id of
+/// one already scheduled replaces it; race notifications add the race id to RACE_NOTIF_ID.
+/// </summary>
+public class LocalNotificationManager : MonoBehaviour
+{
+	static LocalNotificationManager current;
+
+	public int RACE_NOTIF_ID = 100;
+	public int REPAIR_NOTIF_ID = 1;
+
+	// Found on first use too, so a caller woken before this object still reaches it.
+	public static LocalNotificationManager instance
+	{
+		get
+		{
+			if (current == null)
+			{
+				current = FindObjectOfType<LocalNotificationManager>();
+			}
+			return current;
+		}
+	}
+
+	void Awake()
+	{
+		// A second copy removes only itself; the first is kept across scene loads.
+		if (instance != this)
+		{
+			Destroy(this);
+			return;
+		}
+		DontDestroyOnLoad(gameObject);
+	}
+
+	public void ScheduleLocalNotification(DateTime when, string title, string text, int id)
+	{
+		UTNotifications.LocalNotifications.Schedule(when, title, text, id);
+	}
+
+	public void CancelAllNotifications()
+	{
+		UTNotifications.LocalNotifications.CancelAll();
+	}
+}
