@@ -296,7 +296,7 @@ public class CostumeMenuScript : BaseMenu
             // Only while the snapper is moving does the centred row drive the preview.
             currentlySelectedItemIndex = snapper.GetElementIndex();
             // The snapper's index is offset by one from the list index; the category buttons apply
-            // the matching -1 when snapping.
+            // the matching +1 when snapping.
             var currentItem = GetItemAtIndex(currentSubmenu, currentlySelectedItemIndex-1);
             
             // Reference comparison: the UI refreshes only when the centred row changes, not every
@@ -379,7 +379,7 @@ public class CostumeMenuScript : BaseMenu
         Debug.Log("Tops:");
         currentSubmenu = CostumeItemTypes.Top;
         // Snaps to the equipped top, using the snapper's one-based index.
-        snapper.SnapToIndex(equipedIdTop - 1);
+        snapper.SnapToIndex(equipedIdTop + 1);
         contentArea.GetComponent<RectTransform>().sizeDelta = new Vector2(contentArea.GetComponent<RectTransform>().sizeDelta.x, (186) + 50 * (topsList.Count - 1));
         UpdateUIforSubmenu(CostumeItemTypes.Top);
     }
@@ -388,7 +388,7 @@ public class CostumeMenuScript : BaseMenu
     {
         Debug.Log("Bottoms");
         currentSubmenu = CostumeItemTypes.Bottom;
-        snapper.SnapToIndex(equipedIdBottom - 1);
+        snapper.SnapToIndex(equipedIdBottom + 1);
         contentArea.GetComponent<RectTransform>().sizeDelta = new Vector2(contentArea.GetComponent<RectTransform>().sizeDelta.x, (186) + 50 * (bottomList.Count - 1));
         UpdateUIforSubmenu(CostumeItemTypes.Bottom);
     }
@@ -397,7 +397,7 @@ public class CostumeMenuScript : BaseMenu
     {
         Debug.Log("Accessories");
         currentSubmenu = CostumeItemTypes.Accessories;
-        snapper.SnapToIndex(equipedIdAccessories - 1);
+        snapper.SnapToIndex(equipedIdAccessories + 1);
         contentArea.GetComponent<RectTransform>().sizeDelta = new Vector2(contentArea.GetComponent<RectTransform>().sizeDelta.x, (186) + 50 * (accessoriesList.Count - 1));
         UpdateUIforSubmenu(CostumeItemTypes.Accessories);
     }
@@ -406,7 +406,7 @@ public class CostumeMenuScript : BaseMenu
     {
         Debug.Log("Shoes");
         currentSubmenu = CostumeItemTypes.Shoes;
-        snapper.SnapToIndex(equipedIdShoes - 1);
+        snapper.SnapToIndex(equipedIdShoes + 1);
         contentArea.GetComponent<RectTransform>().sizeDelta = new Vector2(contentArea.GetComponent<RectTransform>().sizeDelta.x, (186) + 50 * (shoesList.Count - 1));
          UpdateUIforSubmenu(CostumeItemTypes.Shoes);
     }

@@ -117,6 +117,112 @@ public class GarageGearShopTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
+	static GameObject Worn(string item) => Find<DisplayCharacterController>().transform.Find(item).gameObject;
+
+	static void Scroll(ScrollSnapper snapper, int index)
+	{
+		snapper.SnapToIndex(index);
+		Engine.Run(1f);
+	}
+
+	[Fact]
+	public void GearBuysAndEquipsClothesShownOnTheCharacter()
+	{
+		Find<MainMenuScript>().CostumeButttonCallback();
+		Engine.Step();
+		GearMenuScript gear = Find<GearMenuScript>();
+		ScrollSnapper snapper = (ScrollSnapper)Get(gear, "snapper");
+		RectTransform tiles = (RectTransform)Get(gear, "scrollviewContent");
+		// The first visit opens the first tab holding a locked item one can afford: the free "None" accessory.
+		Assert.Equal(("None", 10), (Text(gear, "itemName"), tiles.childCount));
+		gear.ShowTopGear();
+		Engine.Step();
+		Assert.Equal(("Plain Tee", 7), (Text(gear, "itemName"), tiles.childCount));
+		Assert.True(Shown(gear, "equippedGo"));
+
+		// Not enough tops currency for the Striped Tee: the popup, and no mystery box with 5 cash.
+		Scroll(snapper, 2);
+		Assert.Equal(("Striped Tee", true, "10"), (Text(gear, "itemName"), Shown(gear, "buyButton"), ((GameObject)Get(gear, "shirtCost")).GetComponent<TextMeshProUGUI>().text));
+		gear.BuyCallBack();
+		Assert.True(Shown(gear, "notEnoughPopup"));
+		Assert.True(Shown(gear, "notEnoughCashText"));
+		Assert.False(Shown(gear, "mysteryBoxBuyButton"));
+		Assert.Equal(ClothingItemStatus.Locked, InventoryManager.ClothingTops.ItemsList[1].status);
+		// With the cash for one, a mystery box is offered instead.
+		InventoryManager.Currencies.Add(new Cost(2200, CurrencyType.Standard));
+		gear.BuyCallBack();
+		Assert.True(Shown(gear, "mysteryBoxBuyButton"));
+		Assert.False(Shown(gear, "notEnoughCashText"));
+		gear.HideNotEnoughPopUp();
+
+		InventoryManager.Currencies.Add(new Cost(10, CurrencyType.ClothingTop));
+		gear.BuyCallBack();
+		Engine.Step();
+		Assert.Equal(0, InventoryManager.Currencies.GetBalance(CurrencyType.ClothingTop));
+		Assert.Equal(new[] { ClothingItemStatus.Unlocked, ClothingItemStatus.Equipped }, InventoryManager.ClothingTops.ItemsList.Take(2).Select(i => i.status));
+		Assert.True(Shown(gear, "equippedGo"));
+		Assert.True(Worn("Top1").activeSelf);
+		Assert.False(Worn("Top0").activeSelf);
+
+		// The other tabs list their own items; an owned item is equipped.
+		gear.ShowBottoms();
+		Engine.Step();
+		Assert.Equal(("Blue Jeans", 7), (Text(gear, "itemName"), tiles.childCount));
+		gear.ShowShoes();
+		gear.ShowTopGear();
+		Scroll(snapper, 1);
+		Assert.True(Shown(gear, "equipButton"));
+		gear.EquipCallBack();
+		Assert.Equal(new[] { ClothingItemStatus.Equipped, ClothingItemStatus.Unlocked }, InventoryManager.ClothingTops.ItemsList.Take(2).Select(i => i.status));
+
+		// Back on the main menu (from a preview of another top) the character wears the outfit; it is saved.
+		Scroll(snapper, 2);
+		Assert.True(Worn("Top1").activeSelf);
+		gear.BackButtonCallBack();
+		Engine.Step();
+		Assert.True(Worn("Top0").activeSelf);
+		Assert.False(Worn("Top1").activeSelf);
+		Assert.Empty(Engine.Errors);
+		Restart();
+		Assert.Equal(new[] { ClothingItemStatus.Equipped, ClothingItemStatus.Unlocked }, InventoryManager.ClothingTops.ItemsList.Take(2).Select(i => i.status));
+	}
+
+	[Fact]
+	public void WardrobeBuysAndEquipsFromItsPlayerPrefsSlots()
+	{
+		Find<MainMenuScript>().CostumeButttonCallback();
+		CostumeMenuScript wardrobe = Find<CostumeMenuScript>();
+		ScrollSnapper snapper = ((GameObject)Get(wardrobe, "scrollView")).GetComponent<ScrollSnapper>();
+		Assert.True(wardrobe.gameObject.activeSelf);
+
+		wardrobe.TopsButtonFunction();
+		Engine.Run(1f);
+		Assert.Equal(("Plain Tee", "Equipped"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
+		Scroll(snapper, 2);
+		Assert.Equal(("Striped Tee", "Buy"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
+
+		wardrobe.EquipButtonCallBack();
+		Assert.True(Shown(wardrobe, "notEnoughCurrency"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Top1"));
+		wardrobe.notEnoughCurrencyOkCallback();
+
+		InventoryManager.Currencies.Add(new Cost(10, CurrencyType.ClothingTop));
+		wardrobe.EquipButtonCallBack();
+		Assert.Equal((1, "Equip", 0), (PlayerPrefs.GetInt("Top1"), Text(wardrobe, "equipButtonText"), InventoryManager.Currencies.GetBalance(CurrencyType.ClothingTop)));
+		wardrobe.EquipButtonCallBack();
+		Assert.Equal((1, 2, "Equipped"), (PlayerPrefs.GetInt("Top0"), PlayerPrefs.GetInt("Top1"), Text(wardrobe, "equipButtonText")));
+		Assert.True(Worn("Top1").activeSelf);
+
+		// A tab opens on its equipped item.
+		wardrobe.BottomsButtonFunction();
+		Engine.Run(1f);
+		Assert.Equal("Blue Jeans", Text(wardrobe, "costumeName"));
+		wardrobe.TopsButtonFunction();
+		Engine.Run(1f);
+		Assert.Equal(("Striped Tee", "Equipped"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
+		Assert.Empty(Engine.Errors);
+	}
+
 	static void Swipe(float fromX, float toX)
 	{
 		Input.SetMousePosition(new Vector3(fromX, 100, 0));
