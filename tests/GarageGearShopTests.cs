@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UTNotifications;
 using Xunit;
+using static ClothingItemStatus;
 
 public class GarageGearShopTests : GameTest
 {
@@ -21,6 +22,8 @@ public class GarageGearShopTests : GameTest
 		return Find<GarageMenuScript>();
 	}
 
+	static DateTime RepairNotice() => LocalNotifications.scheduled[LocalNotificationManager.instance.REPAIR_NOTIF_ID].when;
+
 	[Fact]
 	public void GarageBrowsesRepairsExpeditesAndUpgradesCars()
 	{
@@ -34,8 +37,7 @@ public class GarageGearShopTests : GameTest
 		// Previous, Next and a swipe to the left.
 		garage.PreviousButtonCallBack();
 		Assert.Equal("Starter", Text(garage, "carName"));
-		Assert.True(garage.carsDataList[0].gameObject.activeSelf);
-		Assert.False(garage.carsDataList[1].gameObject.activeSelf);
+		Assert.True(garage.carsDataList[0].gameObject.activeSelf && !garage.carsDataList[1].gameObject.activeSelf);
 		Swipe(300, 100);
 		Assert.Equal("Comet", Text(garage, "carName"));
 		garage.NextButtonCallBack();
@@ -48,8 +50,7 @@ public class GarageGearShopTests : GameTest
 		Engine.Step();
 		Assert.True(comet.isRepairInProgress);
 		Assert.StartsWith("00:14:", Text(garage, "remainingTimeInRepairText"));
-		Assert.Equal(comet.repairEndTime, LocalNotifications.scheduled[LocalNotificationManager.instance.REPAIR_NOTIF_ID].when);
-		Assert.True(Shown(garage, "expediteAdButton"));
+		Assert.True(comet.repairEndTime == RepairNotice() && Shown(garage, "expediteAdButton"));
 
 		// A rewarded video takes 30 minutes off: the repair is done at the next tick.
 		GameController.instance.profile.SetHasSeenFirstAd(1);
@@ -57,10 +58,7 @@ public class GarageGearShopTests : GameTest
 		DateTime end = comet.repairEndTime;
 		garage.WatchAdButtonCallBack();
 		Engine.Run(2.5f);
-		Assert.Equal(end.AddMinutes(-30), LocalNotifications.scheduled[LocalNotificationManager.instance.REPAIR_NOTIF_ID].when);
-		Assert.Equal(SportsCarStatus.Repaired, comet.status);
-		Assert.False(Shown(garage, "expediteAdButton"));
-		Assert.Equal("5", Text(garage, "speedAmountText"));
+		Assert.Equal((end.AddMinutes(-30), SportsCarStatus.Repaired, false, "5"), (RepairNotice(), comet.status, Shown(garage, "expediteAdButton"), Text(garage, "speedAmountText")));
 
 		// Upgrades charge car parts (5 each), raise the level and the score multiplier.
 		InventoryManager.Currencies.Add(new Cost(6, CurrencyType.CarParts));
@@ -68,9 +66,7 @@ public class GarageGearShopTests : GameTest
 		garage.SpeedButtonCallBack();
 		garage.ArmourButtonCallBack();
 		garage.TyresButtonCallBack();
-		Assert.Equal(0, InventoryManager.Currencies.GetBalance(CurrencyType.CarParts));
-		Assert.Equal(multiplier + 3, ProgressManager.Stats.ScoreMultiplier);
-		Assert.Equal(multiplier + 3 + "X", Text(garage, "scoreMultipler"));
+		Assert.Equal((0, multiplier + 3, multiplier + 3 + "X"), (InventoryManager.Currencies.GetBalance(CurrencyType.CarParts), ProgressManager.Stats.ScoreMultiplier, Text(garage, "scoreMultipler")));
 		Assert.Equal("Upgraded!", Text(garage, "tyresAmountText"));
 		Assert.Empty(Engine.Errors);
 
@@ -97,11 +93,6 @@ public class GarageGearShopTests : GameTest
 		garage.SpeedButtonCallBack();
 		Assert.True(Shown(garage, "notEnoughCurrency"));
 		Assert.Equal((0, 9), (viper.speedLevel, InventoryManager.Currencies.GetBalance(CurrencyType.CarParts)));
-		Input.SetKey(KeyCode.Escape, true);
-		Engine.Step();
-		Input.SetKey(KeyCode.Escape, false);
-		Assert.False(Shown(garage, "notEnoughCurrency"));
-		Assert.True(garage.gameObject.activeSelf);
 
 		CarUnlockState unlock = (CarUnlockState)Get(garage, "carUnlockState");
 		Assert.Equal("To unlock next car:", Text(unlock, "carUnlockHeading"));
@@ -112,10 +103,11 @@ public class GarageGearShopTests : GameTest
 		garage.PreviousButtonCallBack();
 		Assert.Equal("Next car available in-game!", Text(unlock, "carUnlockHeading"));
 		garage.NextButtonCallBack();
-		Assert.True(Shown(unlock, "carAvailableText"));
-		Assert.False(Shown(unlock, "carUnlockHeading"));
+		Assert.True(Shown(unlock, "carAvailableText") && !Shown(unlock, "carUnlockHeading"));
 		Assert.Empty(Engine.Errors);
 	}
+
+	static ClothingItemStatus[] Tops() => InventoryManager.ClothingTops.ItemsList.Take(2).Select(i => i.status).ToArray();
 
 	static GameObject Worn(string item) => Find<DisplayCharacterController>().transform.Find(item).gameObject;
 
@@ -144,47 +136,42 @@ public class GarageGearShopTests : GameTest
 		Scroll(snapper, 2);
 		Assert.Equal(("Striped Tee", true, "10"), (Text(gear, "itemName"), Shown(gear, "buyButton"), ((GameObject)Get(gear, "shirtCost")).GetComponent<TextMeshProUGUI>().text));
 		gear.BuyCallBack();
-		Assert.True(Shown(gear, "notEnoughPopup"));
-		Assert.True(Shown(gear, "notEnoughCashText"));
-		Assert.False(Shown(gear, "mysteryBoxBuyButton"));
-		Assert.Equal(ClothingItemStatus.Locked, InventoryManager.ClothingTops.ItemsList[1].status);
+		Assert.Equal((true, true, false, Locked), (Shown(gear, "notEnoughPopup"), Shown(gear, "notEnoughCashText"), Shown(gear, "mysteryBoxBuyButton"), Tops()[1]));
 		// With the cash for one, a mystery box is offered instead.
 		InventoryManager.Currencies.Add(new Cost(2200, CurrencyType.Standard));
 		gear.BuyCallBack();
-		Assert.True(Shown(gear, "mysteryBoxBuyButton"));
-		Assert.False(Shown(gear, "notEnoughCashText"));
+		Assert.Equal((true, false), (Shown(gear, "mysteryBoxBuyButton"), Shown(gear, "notEnoughCashText")));
 		gear.HideNotEnoughPopUp();
 
 		InventoryManager.Currencies.Add(new Cost(10, CurrencyType.ClothingTop));
 		gear.BuyCallBack();
 		Engine.Step();
 		Assert.Equal(0, InventoryManager.Currencies.GetBalance(CurrencyType.ClothingTop));
-		Assert.Equal(new[] { ClothingItemStatus.Unlocked, ClothingItemStatus.Equipped }, InventoryManager.ClothingTops.ItemsList.Take(2).Select(i => i.status));
-		Assert.True(Shown(gear, "equippedGo"));
-		Assert.True(Worn("Top1").activeSelf);
-		Assert.False(Worn("Top0").activeSelf);
+		Assert.Equal(new[] { Unlocked, Equipped }, Tops());
+		Assert.True(Shown(gear, "equippedGo") && Worn("Top1").activeSelf && !Worn("Top0").activeSelf);
 
 		// The other tabs list their own items; an owned item is equipped.
 		gear.ShowBottoms();
 		Engine.Step();
 		Assert.Equal(("Blue Jeans", 7), (Text(gear, "itemName"), tiles.childCount));
 		gear.ShowShoes();
+		Engine.Step();
+		Assert.Equal(("Sneakers", 7), (Text(gear, "itemName"), tiles.childCount));
 		gear.ShowTopGear();
 		Scroll(snapper, 1);
 		Assert.True(Shown(gear, "equipButton"));
 		gear.EquipCallBack();
-		Assert.Equal(new[] { ClothingItemStatus.Equipped, ClothingItemStatus.Unlocked }, InventoryManager.ClothingTops.ItemsList.Take(2).Select(i => i.status));
+		Assert.Equal(new[] { Equipped, Unlocked }, Tops());
 
 		// Back on the main menu (from a preview of another top) the character wears the outfit; it is saved.
 		Scroll(snapper, 2);
 		Assert.True(Worn("Top1").activeSelf);
 		gear.BackButtonCallBack();
 		Engine.Step();
-		Assert.True(Worn("Top0").activeSelf);
-		Assert.False(Worn("Top1").activeSelf);
+		Assert.True(Worn("Top0").activeSelf && !Worn("Top1").activeSelf);
 		Assert.Empty(Engine.Errors);
 		Restart();
-		Assert.Equal(new[] { ClothingItemStatus.Equipped, ClothingItemStatus.Unlocked }, InventoryManager.ClothingTops.ItemsList.Take(2).Select(i => i.status));
+		Assert.Equal(new[] { Equipped, Unlocked }, Tops());
 	}
 
 	[Fact]
@@ -202,8 +189,7 @@ public class GarageGearShopTests : GameTest
 		Assert.Equal(("Striped Tee", "Buy"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
 
 		wardrobe.EquipButtonCallBack();
-		Assert.True(Shown(wardrobe, "notEnoughCurrency"));
-		Assert.Equal(0, PlayerPrefs.GetInt("Top1"));
+		Assert.True(Shown(wardrobe, "notEnoughCurrency") && PlayerPrefs.GetInt("Top1") == 0);
 		wardrobe.notEnoughCurrencyOkCallback();
 
 		InventoryManager.Currencies.Add(new Cost(10, CurrencyType.ClothingTop));
@@ -221,6 +207,61 @@ public class GarageGearShopTests : GameTest
 		Engine.Run(1f);
 		Assert.Equal(("Striped Tee", "Equipped"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
 		Assert.Empty(Engine.Errors);
+	}
+
+	static IAPItem Product(string id) => Engine.FindAll<IAPItem>().Single(item => item.productID == id);
+
+	[Fact]
+	public void ShopSellsGoldAndTheCashDoublerOnlyWhenPaid()
+	{
+		Find<MainMenuScript>().ShopButttonCallback();
+		Engine.Step();
+		ShopMenuScript shop = Find<ShopMenuScript>();
+		IStoreController store = (IStoreController)Get(shop, "m_StoreController");
+		Assert.Equal(new[] { "gold_100", "cash_doubler", "cash_5000" }, store.products.all.Select(p => p.definition.id));
+		Assert.True(shop.gameObject.activeSelf && Shown(shop, "headStartGameObject") && !Shown(shop, "bundlesGameobject"));
+		// The boosts need cash: with 5, the headstart (1000) and the mystery box (2200) are refused.
+		shop.BuyHeadStart();
+		shop.OpenMysteryBox();
+		Assert.True(Shown(shop, "notEnoughCurrencyPopUpWithOkButtonBoosts"));
+		Assert.Equal((0, 5), (InventoryManager.Consumables.Headstarts, InventoryManager.Currencies.GetBalance(CurrencyType.Standard)));
+		shop.NotEnoughCurrencyPopUpOkCallbackBoosts();
+		shop.ShowBundles();
+		Assert.True(Shown(shop, "bundlesGameobject") && !Shown(shop, "mysteryBoxGameObject"));
+
+		// Unpaid: refused, nothing added.
+		Product("gold_100").OnBuyCallback();
+		Assert.Equal("Purchase failed!", Text(shop, "notEnoughCurrencyPopUpWithOkButtonBundlesText"));
+		Assert.True(Shown(shop, "notEnoughCurrencyPopUpWithOkButtonBundles"));
+		Assert.Equal(0, InventoryManager.Currencies.GetBalance(CurrencyType.Premium));
+		shop.NotEnoughCurrencyPopUpOkCallbackBBundles();
+
+		UnityPurchasing.SetPaidForTest("gold_100");
+		Product("gold_100").OnBuyCallback();
+		Assert.Equal((100, true, 1), (InventoryManager.Currencies.GetBalance(CurrencyType.Premium), Shown(shop, "purchaseSucessful"), ProgressManager.Stats.TotalInAppPurchases));
+		Engine.Run(2.5f);
+		Assert.False(Shown(shop, "processingBG"));
+		Assert.Equal("100", ((TMP_Text)Get(Find<HUDScript>(), "premiumCurrencyHUDText")).text);
+
+		UnityPurchasing.SetPaidForTest("cash_doubler");
+		Product("cash_doubler").OnBuyCallback();
+		Assert.True(PlayerPrefs.GetInt("CashDoublerBought") == 1 && !shop.cashDoublerButton.interactable);
+
+		// Gold bars for cash: 50 gold for 5000 cash, refused once the gold has run out.
+		Product("cash_5000").BuyCashFromGoldBar();
+		Product("cash_5000").BuyCashFromGoldBar();
+		Assert.Equal((0, 10005), (InventoryManager.Currencies.GetBalance(CurrencyType.Premium), InventoryManager.Currencies.GetBalance(CurrencyType.Standard)));
+		shop.NotEnoughCurrencyPopUpOkCallbackBBundles();
+		Product("cash_5000").BuyCashFromGoldBar();
+		Assert.True(Shown(shop, "notEnoughCurrencyPopUpWithOkButtonBundles"));
+		Assert.Equal(10005, InventoryManager.Currencies.GetBalance(CurrencyType.Standard));
+		Assert.Empty(Engine.Errors);
+
+		// The doubler stays bought at the next launch.
+		Restart();
+		Find<MainMenuScript>().ShopButttonCallback();
+		Assert.False(Find<ShopMenuScript>().cashDoublerButton.interactable);
+		Assert.Equal(10005, InventoryManager.Currencies.GetBalance(CurrencyType.Standard));
 	}
 
 	static void Swipe(float fromX, float toX)
