@@ -1,19 +1,44 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UTNotifications;
 using Xunit;
 
 public class LaunchTests : GameTest
 {
+	// Job 1: Splash builds the managers, loads the data and the first-ever state, schedules a
+	// notification per locked race, fades in and loads the Title scene; a second launch reads g.s.
 	[Fact]
-	public void FirstLaunchShowsTheMainMenuAndASecondLaunchReadsTheSaveBack()
+	public void FirstLaunchCreatesTheFirstEverStateAndASecondLaunchReadsTheSaveBack()
 	{
 		Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
 		Assert.True(Find<MainMenuScript>().gameObject.activeSelf);
+		Assert.True(Find<StoryScreen>().gameObject.activeSelf);
+		// The GameController made in Splash is the one kept through the load.
+		Assert.Single(Engine.FindAll<GameController>());
+		Assert.Same(GameController.instance, Find<GameController>());
+
 		Assert.Equal(1, ProgressManager.Stats.TotalAppLaunches);
+		Assert.Equal(5, InventoryManager.Currencies.GetBalance(CurrencyType.Standard));
+		Assert.Equal(9, InventoryManager.Currencies.GetBalance(CurrencyType.CarParts));
+		Assert.All(InventoryManager.SportsCars.CarsList, car => Assert.Equal(SportsCarStatus.Locked, car.status));
+		Assert.Equal(ClothingItemStatus.Equipped, InventoryManager.ClothingTops.ItemsList[0].status);
+		Assert.Equal(3, ProgressManager.MissionsManager.ActiveMissions.Count);
 		Assert.True(File.Exists(Path.Combine(saveDir, "g.s")));
 
+		int raceBase = LocalNotificationManager.instance.RACE_NOTIF_ID;
+		int[] locked = ProgressManager.RacesManager.AllEvents.Where(e => !e.IsUnlocked).Select(e => raceBase + e.ID).ToArray();
+		Assert.NotEmpty(locked);
+		Assert.Equal(locked.OrderBy(id => id), LocalNotifications.scheduled.Keys.OrderBy(id => id));
+		Assert.All(locked, id => Assert.Equal("Race Available", LocalNotifications.scheduled[id].title));
+		Assert.Empty(Engine.Errors);
+
+		InventoryManager.Currencies.Add(new Cost(100, CurrencyType.Standard));
 		Restart();
 		Assert.Equal(2, ProgressManager.Stats.TotalAppLaunches);
+		Assert.Equal(105, InventoryManager.Currencies.GetBalance(CurrencyType.Standard));
+		Assert.True(Find<MainMenuScript>().gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
 	}
 }
