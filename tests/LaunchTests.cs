@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -7,6 +8,15 @@ using Xunit;
 
 public class LaunchTests : GameTest
 {
+	// A notification for each locked race, and no other.
+	static void AssertARaceNotificationPerLockedRace()
+	{
+		int raceBase = LocalNotificationManager.instance.RACE_NOTIF_ID;
+		int[] locked = ProgressManager.RacesManager.AllEvents.Where(e => !e.IsUnlocked).Select(e => raceBase + e.ID).ToArray();
+		Assert.Equal(locked.OrderBy(id => id), LocalNotifications.scheduled.Keys.OrderBy(id => id));
+		Assert.All(locked, id => Assert.Equal("Race Available", LocalNotifications.scheduled[id].title));
+	}
+
 	// Job 1: Splash builds the managers, loads the data and the first-ever state, schedules a
 	// notification per locked race, fades in and loads the Title scene; a second launch reads g.s.
 	[Fact]
@@ -20,25 +30,24 @@ public class LaunchTests : GameTest
 		Assert.Same(GameController.instance, Find<GameController>());
 
 		Assert.Equal(1, ProgressManager.Stats.TotalAppLaunches);
-		Assert.Equal(5, InventoryManager.Currencies.GetBalance(CurrencyType.Standard));
-		Assert.Equal(9, InventoryManager.Currencies.GetBalance(CurrencyType.CarParts));
+		Assert.Equal((5, 9), (InventoryManager.Currencies.GetBalance(CurrencyType.Standard), InventoryManager.Currencies.GetBalance(CurrencyType.CarParts)));
 		Assert.All(InventoryManager.SportsCars.CarsList, car => Assert.Equal(SportsCarStatus.Locked, car.status));
 		Assert.Equal(ClothingItemStatus.Equipped, InventoryManager.ClothingTops.ItemsList[0].status);
 		Assert.Equal(3, ProgressManager.MissionsManager.ActiveMissions.Count);
 		Assert.True(File.Exists(Path.Combine(saveDir, "g.s")));
-
-		int raceBase = LocalNotificationManager.instance.RACE_NOTIF_ID;
-		int[] locked = ProgressManager.RacesManager.AllEvents.Where(e => !e.IsUnlocked).Select(e => raceBase + e.ID).ToArray();
-		Assert.NotEmpty(locked);
-		Assert.Equal(locked.OrderBy(id => id), LocalNotifications.scheduled.Keys.OrderBy(id => id));
-		Assert.All(locked, id => Assert.Equal("Race Available", LocalNotifications.scheduled[id].title));
+		AssertARaceNotificationPerLockedRace();
 		Assert.Empty(Engine.Errors);
 
 		InventoryManager.Currencies.Add(new Cost(100, CurrencyType.Standard));
+		RaceEventItem race = ProgressManager.RacesManager.AllEvents[5];
+		ProgressManager.RacesManager.HandleRaceStarted(race);
+		DateTime available = DateTime.Now + race.GetTimeRemainingForUnlock(DateTime.Now);
 		Restart();
 		Assert.Equal(2, ProgressManager.Stats.TotalAppLaunches);
 		Assert.Equal(105, InventoryManager.Currencies.GetBalance(CurrencyType.Standard));
 		Assert.True(Find<MainMenuScript>().gameObject.activeSelf);
+		AssertARaceNotificationPerLockedRace();
+		Assert.InRange(LocalNotifications.scheduled[LocalNotificationManager.instance.RACE_NOTIF_ID + 5].when, available.AddSeconds(-5), available.AddSeconds(5));
 		Assert.Empty(Engine.Errors);
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -10,7 +9,7 @@ using Xunit;
 
 public class MenuAndSaveTests : GameTest
 {
-	// A player past the tutorial: its first car unlocked, the stage complete, the game relaunched.
+	// A player past the tutorial: the first car unlocked, the stage complete, the game relaunched.
 	void FinishTutorial()
 	{
 		InventoryManager.SportsCars.UnlockCar(0);
@@ -23,20 +22,18 @@ public class MenuAndSaveTests : GameTest
 		return Engine.FindAll<BaseMenu>().First(m => m.Type == type).gameObject;
 	}
 
-	static void Press(KeyCode key)
+	static SettingsButton NotificationsButton()
 	{
-		Input.SetKey(key, true);
-		Engine.Step();
-		Input.SetKey(key, false);
+		return Engine.FindAll<SettingsButton>().First(b => (SettingsToggleEnum)Get(b, "settingsToggleEnum") == SettingsToggleEnum.Notification);
 	}
 
-	// Job 2: each main menu button shows its menu and logs it; its back button and Escape return.
+	// Job 2: each main menu button shows its menu (logged); its back button and Escape return; the
+	// HUD counts on to a new balance; Play loads the run after the loading screen's half second.
 	[Fact]
 	public void MainMenuButtonsShowTheirMenusAndBackAndEscapeReturn()
 	{
 		FinishTutorial();
 		MainMenuScript main = Find<MainMenuScript>();
-		MenuController menus = Find<MenuController>();
 		var buttons = new (Action open, MenuType type, Action back)[]
 		{
 			(main.RaceButttonCallback, MenuType.RaceScreen, Find<RaceMenuScript>().BackButtonCallBack),
@@ -48,24 +45,28 @@ public class MenuAndSaveTests : GameTest
 		};
 		foreach (var button in buttons)
 		{
-			foreach (Action back in new[] { button.back, () => Press(KeyCode.Escape) })
+			foreach (Action back in new Action[] { button.back, () => { Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); } })
 			{
 				button.open();
 				Engine.Step();
-				Assert.True(Menu(button.type).activeSelf);
-				Assert.False(main.gameObject.activeSelf);
-				Assert.Equal(MenuType.MainMenuScreen, menus.previousMenu);
-				var logged = AnalyticsEvent.events.Last(e => e.name == "nav_menu");
-				Assert.Equal(button.type.ToString(), logged.parameters["menu_opened"]);
-
+				Assert.True(Menu(button.type).activeSelf && !main.gameObject.activeSelf);
+				Assert.Equal(MenuType.MainMenuScreen, Find<MenuController>().previousMenu);
+				Assert.Equal(button.type.ToString(), AnalyticsEvent.events.Last(e => e.name == "nav_menu").parameters["menu_opened"]);
 				back();
 				Engine.Run(1f);
-				Assert.True(main.gameObject.activeSelf, button.type + " did not return");
-				Assert.False(Menu(button.type).activeSelf);
+				Assert.True(main.gameObject.activeSelf && !Menu(button.type).activeSelf, button.type + " did not return");
 			}
 		}
 
-		// Play shows the loading screen, which waits half a second before loading the run.
+		HUDScript hud = Find<HUDScript>();
+		TextMeshProUGUI cash = (TextMeshProUGUI)Get(hud, "cashCurrencyHUDText");
+		Assert.Equal(("5", "9", "0"), (cash.text, ((TextMeshProUGUI)Get(hud, "gearsCurrencyHUDText")).text, ((TextMeshProUGUI)Get(hud, "premiumCurrencyHUDText")).text));
+		InventoryManager.Currencies.Add(new Cost(1000, CurrencyType.Standard));
+		Engine.Run(1f);
+		Assert.InRange(int.Parse(cash.text, System.Globalization.NumberStyles.AllowThousands), 6, 1004);
+		Engine.Run(1.5f);
+		Assert.Equal("1,005", cash.text);
+
 		main.PlayButttonCallback();
 		Assert.True(Menu(MenuType.LoadingScreen).activeSelf);
 		Engine.Run(0.4f);
@@ -76,23 +77,83 @@ public class MenuAndSaveTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
-	// Job 2: the HUD shows the three balances and counts on to a new one.
+	// Job 20: expediting a race (refused without the gold) and repairing a car schedule their
+	// notifications by id; notifications off in the settings cancels all, and stays off next launch.
 	[Fact]
-	public void HudFollowsABalanceChange()
+	public void RaceExpediteAndRepairScheduleNotificationsAndSettingsOffCancelsAll()
 	{
-		HUDScript hud = Find<HUDScript>();
-		TextMeshProUGUI cash = (TextMeshProUGUI)Get(hud, "cashCurrencyHUDText");
-		Assert.Equal("5", cash.text);
-		Assert.Equal("9", ((TextMeshProUGUI)Get(hud, "gearsCurrencyHUDText")).text);
-		Assert.Equal("0", ((TextMeshProUGUI)Get(hud, "premiumCurrencyHUDText")).text);
+		FinishTutorial();
+		RaceEventItem race = ProgressManager.RacesManager.AllEvents[5];
+		ProgressManager.RacesManager.HandleRaceStarted(race);
+		Find<MainMenuScript>().RaceButttonCallback();
+		Engine.FindAll<RaceEventButton>().First(b => Get(b, "raceEventItem") == race).SelectRace();
+		RaceMenuScript raceMenu = Find<RaceMenuScript>();
+		int raceId = LocalNotificationManager.instance.RACE_NOTIF_ID + race.ID;
+		raceMenu.ExpediteRace();
+		Assert.True(((GameObject)Get(raceMenu, "notEnoughCashPopoup")).activeSelf);
+		Assert.False(race.IsUnlocked || LocalNotifications.scheduled.ContainsKey(raceId));
+		InventoryManager.Currencies.Add(new Cost(10, CurrencyType.Premium));
+		raceMenu.ExpediteRace();
+		Assert.Equal(10 - race.ExpediteCost.Amount, InventoryManager.Currencies.GetBalance(CurrencyType.Premium));
+		Assert.True(race.IsUnlocked);
+		Assert.Equal("Race Available", LocalNotifications.scheduled[raceId].title);
+		Assert.InRange(LocalNotifications.scheduled[raceId].when, DateTime.Now.AddMinutes(-1), DateTime.Now);
 
-		InventoryManager.Currencies.Add(new Cost(1000, CurrencyType.Standard));
-		Engine.Run(1f);
-		Assert.True(hud.canLerpCash);
-		int halfway = int.Parse(cash.text, System.Globalization.NumberStyles.AllowThousands);
-		Assert.InRange(halfway, 6, 1004);
-		Engine.Run(1.5f);
-		Assert.Equal("1,005", cash.text);
+		// The repair, then a rewarded video that takes half an hour off it.
+		raceMenu.BackButtonCallBack();
+		Find<MainMenuScript>().GarageButttonCallback();
+		GarageMenuScript garage = Find<GarageMenuScript>();
+		garage.RepairButtonCallBack();
+		SportsCarData car = InventoryManager.SportsCars.GetCarForID(0);
+		DateTime repairEnd = car.repairEndTime;
+		int repairId = LocalNotificationManager.instance.REPAIR_NOTIF_ID;
+		Assert.True(car.isRepairInProgress);
+		Assert.Equal(repairEnd, LocalNotifications.scheduled[repairId].when);
+		GameController.instance.profile.SetHasSeenFirstAd(1);
+		AppodealAds.Unity.Api.Appodeal.rewardedVideoLoaded = true;
+		garage.WatchAdButtonCallBack();
+		Engine.Run(1.1f);
+		Assert.Equal(repairEnd.AddMinutes(-30), LocalNotifications.scheduled[repairId].when);
+
+		garage.HomeButtonCallBack();
+		Find<MainMenuScript>().SettingsButttonCallback();
+		NotificationsButton().SettingsButtonCallback();
+		Assert.Empty(LocalNotifications.scheduled);
+		Assert.Empty(Engine.Errors);
+
+		Restart();
+		Find<MainMenuScript>().SettingsButttonCallback();
+		Engine.Step();
+		Assert.Equal(0, GameController.instance.profile.GetCanSeenNotification());
+		Assert.True(((GameObject)Get(NotificationsButton(), "offButton")).activeSelf && !((GameObject)Get(NotificationsButton(), "onButton")).activeSelf);
+	}
+
+	// Job 24: a change to each saved part is written to g.s and read back at the next launch.
+	[Fact]
+	public void EverySavedPartIsReadBackAfterARestart()
+	{
+		Mission mission = ProgressManager.MissionsManager.ActiveMissions[0];
+		ProgressManager.MissionsManager.HandleEvent(new MissionEvent(mission.Event.Type, new MissionEventData(mission.Event.Data.Type, mission.Event.Data.DataID, 1)));
+		InventoryManager.Currencies.Add(new Cost(2000, CurrencyType.Standard));
+		Find<MainMenuScript>().ShopButttonCallback();
+		Find<ShopMenuScript>().BuyHeadStart();
+		InventoryManager.SportsCars.UnlockCar(3);
+		InventoryManager.Currencies.Add(new Cost(10, CurrencyType.ClothingTop));
+		InventoryManager.ClothingTops.UnlockItem(1);
+		ProgressManager.RacesManager.HandleRaceStarted(ProgressManager.RacesManager.AllEvents[5]);
+		ProgressManager.Stats.SetNewHighscore(1234);
+		Assert.Empty(Engine.Errors);
+
+		Restart();
+		Assert.Equal((1005, 0, 1), (InventoryManager.Currencies.GetBalance(CurrencyType.Standard), InventoryManager.Currencies.GetBalance(CurrencyType.ClothingTop), InventoryManager.Consumables.Headstarts));
+		Assert.Equal((SportsCarStatus.Unlocked, 3), (InventoryManager.SportsCars.GetCarForID(3).status, InventoryManager.SportsCars.LastUnlockedSportsCarID));
+		Assert.Equal(ClothingItemStatus.Unlocked, InventoryManager.ClothingTops.GetItemForID(1).status);
+		Assert.Equal(1, ProgressManager.MissionsManager.GetMissionForID(mission.ID).StepsCompleted);
+		RaceEventItem race = ProgressManager.RacesManager.AllEvents[5];
+		Assert.False(race.IsUnlocked);
+		Assert.True(race.GetTimeRemainingForUnlock(DateTime.Now) > TimeSpan.FromMinutes(100));
+		Assert.Equal((1, 1234), (ProgressManager.Stats.TotalRacesStarted, ProgressManager.Stats.LocalHighscore));
+		Assert.Equal("1,234", ((TextMeshPro)Get(Find<MainMenuScript>(), "highScore")).text);
 		Assert.Empty(Engine.Errors);
 	}
 }

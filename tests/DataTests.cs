@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+public class DataTests : GameTest
+{
+	// Job 25: each table read through DiskDataReader with what the game relies on, the catalogue
+	// loaded at launch, and Localization answering by key.
+	[Fact]
+	public void EachTableIsReadWithWhatTheGameReliesOn()
+	{
+		List<SportsCarData> cars = DiskDataReader.GetFileData<SportsCarData>(DataFileType.SportsCars);
+		Assert.Equal(Enumerable.Range(0, 12), cars.Select(car => car.uid));
+		Assert.All(cars, car => Assert.True(car.speedUpgradeCost.Count >= 2 && car.healthUpgradeCost.Count >= 2 && car.tyreHealthUpgradeCost.Count >= 2));
+		Assert.All(new[] { cars[0].speedUpgradeCost[1], cars[0].healthUpgradeCost[1], cars[0].tyreHealthUpgradeCost[1] }, cost => Assert.Equal((3, CurrencyType.CarParts), (cost.Amount, cost.Currency)));
+		Assert.Equal((50f, TimeSpan.FromSeconds(10)), (cars[0].speed[1], cars[0].repairDuration));
+
+		var clothing = new (DataFileType file, int count, CurrencyType currency, List<ClothingItemData> loaded)[]
+		{
+			(DataFileType.ClothingTops, 7, CurrencyType.ClothingTop, GameItemsCatalogue.ClothingTops),
+			(DataFileType.ClothingBottom, 7, CurrencyType.ClothingBottom, GameItemsCatalogue.ClothingBottoms),
+			(DataFileType.ClothingAccessories, 10, CurrencyType.ClothingAccessories, GameItemsCatalogue.ClothingAccessories),
+			(DataFileType.ClothingFootwear, 7, CurrencyType.Footwear, GameItemsCatalogue.ClothingFootwear),
+		};
+		foreach (var table in clothing)
+		{
+			List<ClothingItemData> items = DiskDataReader.GetFileData<ClothingItemData>(table.file);
+			Assert.Equal(Enumerable.Range(0, table.count), items.Select(item => item.uid));
+			Assert.All(items, item => Assert.Equal(table.currency, item.cost.Currency));
+			Assert.Equal(table.count, table.loaded.Count);
+		}
+
+		List<Mission> missions = DiskDataReader.GetFileData<Mission>(DataFileType.Missions);
+		Assert.Equal((MissionEventType.CollectInGameplay, MissionEventDataType.Currency, (int?)null, 50), (missions[0].Event.Type, missions[0].Event.Data.Type, missions[0].Event.Data.DataID, missions[0].TotalSteps));
+		string[] reported = { "CollectInGameplay", "JumpOn", "JumpOff", "Stay", "Consume", "Busted", "Evade", "Hit", "FinishRace", "Score", "DistanceCovered", "Spend", "Unlock", "RunStart", "RunEnd", "Revive" };
+		Assert.Empty(reported.Except(missions.Select(mission => mission.Event.Type.ToString())));
+
+		List<RaceData> races = DiskDataReader.GetFileData<RaceData>(DataFileType.Races);
+		Assert.True(races.Count >= 18);
+		Assert.Equal(new[] { RaceScheduleType.Hourly, RaceScheduleType.Daily, RaceScheduleType.Weekly, RaceScheduleType.Weekend }, races.Skip(12).Take(4).Select(race => race.scheduleType));
+		Assert.Equal((12, TimeSpan.FromMinutes(10), -1, 0), (races[12].uid, races[12].cooldownPeriod, races[12].requiredCarID, races[12].validHours.Count + races[12].validDaysOfWeek.Count));
+		Assert.Equal(new[] { 6, 0 }, races[15].validDaysOfWeek);
+
+		Assert.Equal(7, DiskDataReader.GetFileData<VehicleData>(DataFileType.Vehicles).Count);
+		Assert.Equal(5f, DiskDataReader.GetFileData<PlayerControlParameters>(DataFileType.ControlMechanics).Single().lassoRadius);
+		Localization.Init();
+		Assert.Equal("Not enough currency, get more in the shop.", Localization.GetText("NOT_ENOUGH_CURRENCY"));
+		Assert.Equal(string.Empty, Localization.GetText("NO_SUCH_KEY"));
+		Assert.Empty(Engine.Errors);
+	}
+
+	// Job 25: columns are found by their titles, so each table with its columns reversed parses to
+	// the same objects.
+	[Fact]
+	public void EachTableParsesTheSameWithItsColumnsReversed()
+	{
+		DiskDataReader.Initialize();
+		var parsers = (List<BaseFileDataParser>)typeof(DiskDataReader).GetField("fileParsersList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		CSVColumns columns = new CSVColumns();
+		columns.Initialize();
+		DataFilesInfo files = new DataFilesInfo();
+		files.Initialize();
+		foreach (DataFileType type in Enum.GetValues(typeof(DataFileType)))
+		{
+			string[,] grid = CSVReader.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", files.GetPath(type) + ".csv")));
+			int width = grid.GetLength(0) - 1, height = grid.GetLength(1);
+			string[,] reversed = new string[width + 1, height];
+			for (int x = 0; x < width; x++)
+				for (int y = 0; y < height; y++)
+					reversed[width - 1 - x, y] = grid[x, y];
+			Func<string[,], string> parse = g => JsonSerializer.Serialize(parsers[(int)type].ParseFileData(new FileData(g, columns.GetColumnTitlesFor(type))).Cast<object>(), new JsonSerializerOptions { IncludeFields = true });
+			Assert.Equal(parse(grid), parse(reversed));
+		}
+	}
+}
