@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -29,7 +30,14 @@ public abstract class GameTest : IDisposable
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
 				field.SetValue(null, null);
-			type.TypeInitializer?.Invoke(null, null);
+			// Invoking a type initializer by reflection is a no-op once it has run: call it from IL.
+			if (type.TypeInitializer != null)
+			{
+				DynamicMethod init = new DynamicMethod("init", null, Type.EmptyTypes, type.Module, true);
+				init.GetILGenerator().Emit(OpCodes.Call, type.TypeInitializer);
+				init.GetILGenerator().Emit(OpCodes.Ret);
+				init.Invoke(null, null);
+			}
 		}
 		Program.Boot();
 		Engine.Run(seconds);
