@@ -75,8 +75,6 @@ public class RatingController : MonoBehaviour
 
     public void DontRateTheGame()
     {
-        // Declining is also stored as rated, so the prompt never comes back.
-        PlayerPrefs.SetInt("HasUserRated", 1);
         gameObject.SetActive(false);
     }
 

@@ -307,6 +307,7 @@ public class RewardedVideoManager : MonoBehaviour
             secondTimeReward = currenttime.AddHours(8).ToBinary().ToString();
             thirdTimeReward = currenttime.AddHours(16).ToBinary().ToString();
         }
+        GameController.instance.profile.SetFirstRewardedVideoAd(firstTimeReward);
 
     }
 
