@@ -29,7 +29,9 @@ public abstract class GameTest : IDisposable
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
 				field.SetValue(null, null);
-			type.TypeInitializer?.Invoke(null, null);
+			// ConstructorInfo.Invoke runs a type initializer only once per process; its code pointer runs it again.
+			if (type.TypeInitializer != null)
+				unsafe { ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
 		}
 		Program.Boot();
 		Engine.Run(seconds);
