@@ -72,6 +72,7 @@ public partial class RaceMenuScript : BaseMenu
         ShowEvents();
         gameObject.SetActive(true);
         backButton.SetActive(true);
+        OnEnabled();
 
         if(GameController.instance.tutorialManager.GetTutorialStage() == TutorialStage.RaceTime)
         {

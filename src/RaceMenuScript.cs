@@ -209,8 +209,8 @@ public partial class RaceMenuScript : BaseMenu
     }
 
     /// <summary>
-    /// Takes 1 = Day, 2 = Night, 3 = Snow, 4 = Desert; any other value shows only the first
-    /// container.
+    /// Takes a RaceLocation as an int (Day, Night, Snow or Desert); any other value shows only the
+    /// first container.
     /// </summary>
     public void ChangeLocation(int locationType)
     {
@@ -221,7 +221,7 @@ public partial class RaceMenuScript : BaseMenu
 
             switch (locationType)
             {
-                case 1:
+                case (int)RaceLocation.Day:
                     if (container.RaceType == RaceLocation.Day)
                     {
                         raceEventContainers[index].SetActive(true);
@@ -234,7 +234,7 @@ public partial class RaceMenuScript : BaseMenu
                     // many entries as there are containers.
                     raceMapImage.GetComponent<Image>().sprite = neon[index];
                     break;
-                case 2:
+                case (int)RaceLocation.Night:
                     if (container.RaceType == RaceLocation.Night)
                     {
                         raceEventContainers[index].SetActive(true);
@@ -246,7 +246,7 @@ public partial class RaceMenuScript : BaseMenu
                     // Night keeps the current map image.
                     Debug.Log("Dev: <color=White> neon don't change background </color>");
                     break;
-                case 3:
+                case (int)RaceLocation.Snow:
                     if (container.RaceType == RaceLocation.Snow)
                     {
                         raceEventContainers[index].SetActive(true);
@@ -257,7 +257,7 @@ public partial class RaceMenuScript : BaseMenu
                     }
                     raceMapImage.GetComponent<Image>().sprite = snow[index];
                     break;
-                case 4:
+                case (int)RaceLocation.Desert:
                     if (container.RaceType == RaceLocation.Desert)
                     {
                         raceEventContainers[index].SetActive(true);
@@ -284,7 +284,7 @@ public partial class RaceMenuScript : BaseMenu
 
         switch (locationType)
         {
-            case 1:
+            case (int)RaceLocation.Day:
                 if (GameController.instance.tutorialManager.GetTutorialStage() == TutorialStage.PreviewRace) {
                     // In the PreviewRace tutorial, choosing Day animates the first container and
                     // advances the stage.
@@ -293,21 +293,20 @@ public partial class RaceMenuScript : BaseMenu
                 }
                 DisableBackGround(RaceLocation.Day);
                 break;
-            case 2:
+            case (int)RaceLocation.Night:
                 DisableBackGround(RaceLocation.Night);
                 break;
-            case 3:
+            case (int)RaceLocation.Snow:
                 DisableBackGround(RaceLocation.Snow);
                 break;
-            case 4:
+            case (int)RaceLocation.Desert:
                 DisableBackGround(RaceLocation.Desert);
                 break;
             default:
                 DisableBackGround(0);
                 break;
         }
-        // Stored so UpdateInformation can restore the tab state; values outside 1 to 4 select the
-        // default.
+        // Stored so UpdateInformation can restore the tab state; other values select the default.
         currentSelection = ((RaceLocation)locationType);
     }
 }
