@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -29,10 +30,22 @@ public abstract class GameTest : IDisposable
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
 				field.SetValue(null, null);
-			type.TypeInitializer?.Invoke(null, null);
+			if (type.TypeInitializer != null)
+				RunTypeInitializer(type.TypeInitializer);
 		}
 		Program.Boot();
 		Engine.Run(seconds);
+	}
+
+	// Reflection's Invoke of a type initializer that has already run does nothing on .NET; a call
+	// emitted in IL runs it again.
+	static void RunTypeInitializer(ConstructorInfo initializer)
+	{
+		DynamicMethod method = new DynamicMethod("rerun", null, null, initializer.Module, true);
+		ILGenerator il = method.GetILGenerator();
+		il.Emit(OpCodes.Call, initializer);
+		il.Emit(OpCodes.Ret);
+		method.Invoke(null, null);
 	}
 
 	protected static T Find<T>() where T : Component
