@@ -108,9 +108,14 @@ public static class TitleScene
 			}
 		}
 
-		// The tutorial popups are found by path; these two carry components.
+		// The tutorial popups are found by path (these two carry components), hidden until a stage
+		// shows them.
 		Set(tutorial.transform.Find("RaceEventsScreen/MapImage/Event").gameObject.AddComponent<RaceEventButton>(), "raceMenuScript", raceMenu);
 		tutorial.transform.Find("CarUnlockedGaragePopup/UnlockPanel").gameObject.AddComponent<CarUnlockState>();
+		foreach (string popup in new[] { "RepairMainScreen", "RepairGaragePopup", "RaceGaragePopup", "RaceMainScreen", "RaceEventsScreen", "UpgradeMainScreen", "UpgradeGaragePopup", "CarUnlockedGaragePopup", "RapidaUnlcoked" })
+		{
+			tutorial.transform.Find(popup).gameObject.SetActive(false);
+		}
 	}
 
 	static GameObject Menu(string name, GameObject canvas, MenuType type, params Type[] components)

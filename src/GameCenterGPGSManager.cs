@@ -1,6 +1,7 @@
 /// <summary>
 /// Leaderboard access through Play Games. Loaded scores come back through
-/// GPGManager.loadScoresSucceededEvent or loadScoresFailedEvent.
+/// GPGManager.loadScoresSucceededEvent or loadScoresFailedEvent, the player's own entry through
+/// loadCurrentPlayerLeaderboardScoreSucceededEvent.
 /// </summary>
 public static class GameCenterGPGSManager
 {
@@ -11,6 +12,7 @@ public static class GameCenterGPGSManager
 
 	public static void RetrieveScores(string leaderboardId)
 	{
+		GPGManager.LoadCurrentPlayerScore(leaderboardId);
 		GPGManager.LoadScores(leaderboardId);
 	}
 }

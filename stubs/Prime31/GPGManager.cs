@@ -1,7 +1,8 @@
 // Stands in for Prime31's Play Games manager and the service behind it. No server: submitted
 // scores are kept per leaderboard for the run, one (the best) per player; LoadScores answers at
 // once through loadScoresSucceededEvent with them best first, ranked 1..n, or through
-// loadScoresFailedEvent when the leaderboard has none.
+// loadScoresFailedEvent when the leaderboard has none; LoadCurrentPlayerScore answers with the local
+// player's entry through loadCurrentPlayerLeaderboardScoreSucceededEvent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +36,12 @@ public static class GPGManager
 			boards[leaderboardId] = board = new Dictionary<string, long>();
 		if (!board.TryGetValue(playerName, out var best) || score > best)
 			board[playerName] = score;
+	}
+
+	public static void LoadCurrentPlayerScore(string leaderboardId)
+	{
+		if (boards.TryGetValue(leaderboardId, out var board) && board.TryGetValue(localPlayerName, out var best))
+			loadCurrentPlayerLeaderboardScoreSucceededEvent?.Invoke(new GPGScore(localPlayerName, board.Values.Count(v => v > best) + 1, best));
 	}
 
 	public static void LoadScores(string leaderboardId)
