@@ -8,33 +8,21 @@ using UnityEngine;
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
-	static AudioManager current;
+	public static AudioManager instance;
 
 	List<string> playingEffects = new List<string>();
 	bool musicActive = true;
 	bool soundEffectsActive = true;
 
-	// Found on first use too, so a caller woken before this object still reaches it.
-	public static AudioManager instance
-	{
-		get
-		{
-			if (current == null)
-			{
-				current = FindObjectOfType<AudioManager>();
-			}
-			return current;
-		}
-	}
-
 	void Awake()
 	{
 		// A second copy removes only itself; the first is kept across scene loads.
-		if (instance != this)
+		if (instance != null)
 		{
 			Destroy(this);
 			return;
 		}
+		instance = this;
 		DontDestroyOnLoad(gameObject);
 	}
 

@@ -7,32 +7,20 @@ using UnityEngine;
 /// </summary>
 public class LocalNotificationManager : MonoBehaviour
 {
-	static LocalNotificationManager current;
+	public static LocalNotificationManager instance;
 
 	public int RACE_NOTIF_ID = 100;
 	public int REPAIR_NOTIF_ID = 1;
 
-	// Found on first use too, so a caller woken before this object still reaches it.
-	public static LocalNotificationManager instance
-	{
-		get
-		{
-			if (current == null)
-			{
-				current = FindObjectOfType<LocalNotificationManager>();
-			}
-			return current;
-		}
-	}
-
 	void Awake()
 	{
 		// A second copy removes only itself; the first is kept across scene loads.
-		if (instance != this)
+		if (instance != null)
 		{
 			Destroy(this);
 			return;
 		}
+		instance = this;
 		DontDestroyOnLoad(gameObject);
 	}
 
