@@ -23,13 +23,6 @@ namespace AppodealAds.Unity.Api
 		static int initializedTypes;
 		static IRewardedVideoAdListener rewardedVideoListener;
 
-		public static void Reset()
-		{
-			rewardedVideoLoaded = false;
-			initializedTypes = 0;
-			rewardedVideoListener = null;
-		}
-
 		public static void initialize(string appKey, int adTypes, bool hasConsent)
 		{
 			initializedTypes |= adTypes;

@@ -8,11 +8,6 @@ public static class AppsFlyer
 {
 	public static readonly List<(string name, Dictionary<string, string> values)> events = new List<(string, Dictionary<string, string>)>();
 
-	public static void Reset()
-	{
-		events.Clear();
-	}
-
 	public static void setAppID(string appID)
 	{
 		Console.WriteLine("[AppsFlyer] app id " + appID);

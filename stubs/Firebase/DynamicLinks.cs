@@ -70,14 +70,5 @@ namespace Firebase.DynamicLinks
 			current?.Invoke(null, args);
 			return current != null;
 		}
-
-		public static void Reset()
-		{
-			lock (gate)
-			{
-				handlers = null;
-				pending = null;
-			}
-		}
 	}
 }

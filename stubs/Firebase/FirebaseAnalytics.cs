@@ -21,12 +21,6 @@ namespace Firebase.Analytics
 		public static readonly List<(string name, Dictionary<string, object> parameters)> events = new List<(string, Dictionary<string, object>)>();
 		static bool collectionEnabled = true;
 
-		public static void Reset()
-		{
-			events.Clear();
-			collectionEnabled = true;
-		}
-
 		public static void SetAnalyticsCollectionEnabled(bool enabled)
 		{
 			collectionEnabled = enabled;

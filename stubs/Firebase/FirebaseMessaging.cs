@@ -53,11 +53,5 @@ namespace Firebase.Messaging
 			handler?.Invoke(null, new MessageReceivedEventArgs(new FirebaseMessage(from)));
 			return handler != null;
 		}
-
-		public static void Reset()
-		{
-			TokenReceived = null;
-			MessageReceived = null;
-		}
 	}
 }

@@ -17,13 +17,6 @@ public static class GPGManager
 
 	static readonly Dictionary<string, Dictionary<string, long>> boards = new Dictionary<string, Dictionary<string, long>>();
 
-	public static void Reset()
-	{
-		boards.Clear();
-		loadScoresSucceededEvent = null;
-		loadScoresFailedEvent = null;
-	}
-
 	public static void SubmitScore(string leaderboardId, long score)
 	{
 		SubmitScoreFor(leaderboardId, localPlayerName, score);

@@ -9,11 +9,6 @@ namespace UnityEngine.Analytics
 	{
 		public static readonly List<(string name, Dictionary<string, object> parameters)> events = new List<(string, Dictionary<string, object>)>();
 
-		public static void Reset()
-		{
-			events.Clear();
-		}
-
 		static void Record(string name, IDictionary<string, object> eventData, params (string key, object value)[] fields)
 		{
 			var parameters = new Dictionary<string, object>();

@@ -44,11 +44,6 @@ namespace UnityEngine.Purchasing
 			paid.Add(productId);
 		}
 
-		public static void Reset()
-		{
-			paid.Clear();
-		}
-
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			var products = new List<Product>();
