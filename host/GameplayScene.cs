@@ -97,6 +97,14 @@ public static class GameplayScene
 		{
 			screen.SetActive(false);
 		}
+		// So are the popups and banner texts the run shows when something happens.
+		foreach (string popup in new[] { "messagePopup", "notEnoughCurrencyPopup", "noAdAvailablePopup", "quitConfirmationPopup", "restartConfirmationPopup",
+			"adFinishWaitingBlackOverlay", "busted", "copChaseStartedText", "copChaseEndingJumpText", "sportsCarChaseText", "carCapturedText" })
+		{
+			GameObject closed = Obj(popup, canvas);
+			closed.SetActive(false);
+			Set(canvas.GetComponent<IngameMenuController>(), popup, closed);
+		}
 		Set(manager.GetComponent<GameplayManager>(), "tutGroup", Obj("TutorialGroup", canvas, typeof(InGameTutorial)),
 			"celebrationSpawner", Prefab("CelebrationSpawner", typeof(CelebrationSpawner)));
 	}

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -29,10 +30,21 @@ public abstract class GameTest : IDisposable
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
 				field.SetValue(null, null);
-			type.TypeInitializer?.Invoke(null, null);
+			if (type.TypeInitializer != null)
+				Rerun(type.TypeInitializer);
 		}
 		Program.Boot();
 		Engine.Run(seconds);
+	}
+
+	// .NET runs a type initializer once only (a reflected Invoke is then a no-op): call it from emitted code.
+	static void Rerun(ConstructorInfo initializer)
+	{
+		DynamicMethod call = new DynamicMethod("Rerun", null, Type.EmptyTypes, initializer.Module, true);
+		ILGenerator il = call.GetILGenerator();
+		il.Emit(OpCodes.Call, initializer);
+		il.Emit(OpCodes.Ret);
+		call.Invoke(null, null);
 	}
 
 	protected static T Find<T>() where T : Component
