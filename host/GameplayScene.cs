@@ -33,7 +33,8 @@ public static class GameplayScene
 			"wtf", Prefab("WTF", typeof(WTFAngry)), "forcedJumpRotater", Prefab("ForcedJumpRotater", typeof(ForcedJumpRotater)),
 			"damageParticles", Prefab("DamageParticles", typeof(DamageParticleManagerController)));
 
-		Obj("InputController", null, typeof(InputController));
+		// Jumping is on as the scene left it; InputController.Start turns it off for races.
+		Set(Obj("InputController", null, typeof(InputController)).GetComponent<InputController>(), "jumpDisabled", false);
 
 		// Lanes: 0 to 3 are lane centres; for objects off the centres, 0 to 2 are the lines between.
 		int[] allLanes = { 0, 1, 2, 3 };
