@@ -202,9 +202,9 @@ public class RunTests : GameTest
 		Assert.Contains("CopSiren", (List<string>)Get(AudioManager.instance, "playingEffects"));
 		Engine.Run(3f);
 		Assert.NotEmpty(Engine.FindAll<BackSlidingCop>());
+		Until(() => Ahead("Spikes") != null && Engine.FindAll<FrontSlidingCop>().Length > 0, 20);
 
-		// Five seconds after the start the bar is back at its floor: a hit fills it, a second busts.
-		Engine.Run(6f);
+		// By now (over five seconds in) the bar is back at its floor: a hit fills it, a second busts.
 		Func<GameObject> bull = () => Engine.FindAll<Vehicle>().First(v => v.transform != Ride && v.GetVehicleSize() == 1 && v.GetMountedState() == MountedState.Free).gameObject;
 		Ride.gameObject.SendMessage("OnCollisionEnter", new Collision(bull()));
 		Assert.Equal(CopChaseState.NormalChase, Run.GetCopChaseState());
