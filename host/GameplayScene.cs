@@ -33,7 +33,8 @@ public static class GameplayScene
 			"wtf", Prefab("WTF", typeof(WTFAngry)), "forcedJumpRotater", Prefab("ForcedJumpRotater", typeof(ForcedJumpRotater)),
 			"damageParticles", Prefab("DamageParticles", typeof(DamageParticleManagerController)));
 
-		Obj("InputController", null, typeof(InputController));
+		// Jumping is on as the scene left it; InputController.Start turns it off for races.
+		Set(Obj("InputController", null, typeof(InputController)).GetComponent<InputController>(), "jumpDisabled", false);
 
 		// Lanes: 0 to 3 are lane centres; for objects off the centres, 0 to 2 are the lines between.
 		int[] allLanes = { 0, 1, 2, 3 };
@@ -96,6 +97,14 @@ public static class GameplayScene
 		foreach (GameObject screen in new[] { death, pause, missionCompleted, headstart, deathMissions, carCaptured, continuePopup })
 		{
 			screen.SetActive(false);
+		}
+		// So are the popups and banner texts the run shows when something happens.
+		foreach (string popup in new[] { "messagePopup", "notEnoughCurrencyPopup", "noAdAvailablePopup", "quitConfirmationPopup", "restartConfirmationPopup",
+			"adFinishWaitingBlackOverlay", "busted", "copChaseStartedText", "copChaseEndingJumpText", "sportsCarChaseText", "carCapturedText" })
+		{
+			GameObject closed = Obj(popup, canvas);
+			closed.SetActive(false);
+			Set(canvas.GetComponent<IngameMenuController>(), popup, closed);
 		}
 		Set(manager.GetComponent<GameplayManager>(), "tutGroup", Obj("TutorialGroup", canvas, typeof(InGameTutorial)),
 			"celebrationSpawner", Prefab("CelebrationSpawner", typeof(CelebrationSpawner)));
