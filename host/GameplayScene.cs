@@ -99,13 +99,8 @@ public static class GameplayScene
 			screen.SetActive(false);
 		}
 		// So are the popups and banner texts the run shows when something happens.
-		foreach (string popup in new[] { "messagePopup", "notEnoughCurrencyPopup", "noAdAvailablePopup", "quitConfirmationPopup", "restartConfirmationPopup",
-			"adFinishWaitingBlackOverlay", "busted", "copChaseStartedText", "copChaseEndingJumpText", "sportsCarChaseText", "carCapturedText" })
-		{
-			GameObject closed = Obj(popup, canvas);
-			closed.SetActive(false);
-			Set(canvas.GetComponent<IngameMenuController>(), popup, closed);
-		}
+		Closed(canvas.GetComponent<IngameMenuController>(), canvas, "messagePopup", "notEnoughCurrencyPopup", "noAdAvailablePopup", "quitConfirmationPopup",
+			"restartConfirmationPopup", "adFinishWaitingBlackOverlay", "busted", "copChaseStartedText", "copChaseEndingJumpText", "sportsCarChaseText", "carCapturedText");
 		Set(manager.GetComponent<GameplayManager>(), "tutGroup", Obj("TutorialGroup", canvas, typeof(InGameTutorial)),
 			"celebrationSpawner", Prefab("CelebrationSpawner", typeof(CelebrationSpawner)));
 	}

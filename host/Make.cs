@@ -90,6 +90,17 @@ public static class Make
 		return value;
 	}
 
+	// The popups a screen holds closed until the game opens one: a child per field of the target.
+	public static void Closed(Component target, GameObject parent, params string[] fields)
+	{
+		foreach (string field in fields)
+		{
+			GameObject popup = Obj(field, parent);
+			popup.SetActive(false);
+			Set(target, field, popup);
+		}
+	}
+
 	public static IEnumerable<GameObject> Children(GameObject parent, string name, int count, params Type[] components)
 	{
 		return Enumerable.Range(0, count).Select(i => Obj(name + i, parent, components)).ToList();

@@ -175,12 +175,7 @@ public static class TitleScene
 		Set(shop.GetComponent<ShopMenuScript>(), "iapItems", items.Select(item => Set(Obj((string)item[0], shop, typeof(IAPItem)).GetComponent<IAPItem>(),
 			"productID", item[0], "productIDAndroid", item[0], "type", item[1], "currencyType", item[2], "amountToAdd", item[3], "cost", item[4], "shopMenuScript", shop)));
 		// Its not-enough-currency popups are closed until a purchase opens one.
-		foreach (string popup in new[] { "notEnoughCurrencyPopUpWithOkButtonBoosts", "notEnoughCurrencyPopUpWithOkButtonBundles" })
-		{
-			GameObject closed = Obj(popup, shop);
-			closed.SetActive(false);
-			Set(shop.GetComponent<ShopMenuScript>(), popup, closed);
-		}
+		Closed(shop.GetComponent<ShopMenuScript>(), shop, "notEnoughCurrencyPopUpWithOkButtonBoosts", "notEnoughCurrencyPopUpWithOkButtonBundles");
 		return shop;
 	}
 }

@@ -48,6 +48,11 @@ public abstract class GameTest : IDisposable
 		return Engine.FindAll<T>().FirstOrDefault();
 	}
 
+	protected static int Balance(CurrencyType type)
+	{
+		return InventoryManager.Currencies.GetBalance(type);
+	}
+
 	protected static object Get(object target, string field)
 	{
 		return Field(target.GetType(), field).GetValue(target);

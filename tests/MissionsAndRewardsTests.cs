@@ -11,7 +11,6 @@ using Xunit;
 public class MissionsAndRewardsTests : GameTest
 {
 	static MissionsManager Missions => ProgressManager.MissionsManager;
-	static int Balance(CurrencyType type) => InventoryManager.Currencies.GetBalance(type);
 	static string Text(Component owner, string path) => owner.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
 	static string Text(object owner, string field) => ((TextMeshProUGUI)Get(owner, field)).text;
 	static bool Shown(object owner, string field) => ((GameObject)Get(owner, field)).activeSelf;

@@ -28,7 +28,6 @@ public class RaceTests : GameTest
 	static RaceEventButton Slot(RaceMenuScript map, int index) => ((List<RaceEventButton>)Get(map, "raceEventSlots"))[index];
 	static bool Shown(object target, string field) => (Get(target, field) as GameObject ?? ((Component)Get(target, field)).gameObject).activeInHierarchy;
 	static string Text(object target, string field) => ((TextMeshProUGUI)Get(target, field)).text;
-	static int Balance(CurrencyType type) => InventoryManager.Currencies.GetBalance(type);
 
 	[Fact]
 	public void ARaceFromTheMapIsChargedRunAgainstFourRivalsAndWonThenItsCooldownIsExpedited()

@@ -40,7 +40,6 @@ public class RunTests : GameTest
 	static GameObject Screen(string field) => (GameObject)Get(Menus, field);
 	static bool Shown(GameObject screen, string path) => screen.transform.Find(path).gameObject.activeSelf;
 	static string Text(GameObject screen, string path) => screen.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
-	static int Balance(CurrencyType type) => InventoryManager.Currencies.GetBalance(type);
 
 	// Steps until the condition holds, tapping through the capture messages unless told not to.
 	static void Until(Func<bool> condition, float seconds = 60f, bool tapMessages = true)
