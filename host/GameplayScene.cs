@@ -100,7 +100,7 @@ public static class GameplayScene
 		}
 		// So are the popups and banner texts the run shows when something happens.
 		Closed(canvas.GetComponent<IngameMenuController>(), canvas, "messagePopup", "notEnoughCurrencyPopup", "noAdAvailablePopup", "quitConfirmationPopup",
-			"restartConfirmationPopup", "adFinishWaitingBlackOverlay", "busted", "copChaseStartedText", "copChaseEndingJumpText", "sportsCarChaseText", "carCapturedText");
+			"restartConfirmationPopup", "quitRaceConfirmationPopup", "raceResultScreen", "loadingScreen", "adFinishWaitingBlackOverlay", "busted", "copChaseStartedText", "copChaseEndingJumpText", "sportsCarChaseText", "carCapturedText");
 		Set(manager.GetComponent<GameplayManager>(), "tutGroup", Obj("TutorialGroup", canvas, typeof(InGameTutorial)),
 			"celebrationSpawner", Prefab("CelebrationSpawner", typeof(CelebrationSpawner)));
 	}

@@ -47,6 +47,11 @@ public static class TitleScene
 			"ratingsPopup", ratings, "hudBar", hud, "firebaseCallBackPopup", firebase);
 		Set(main.GetComponent<MainMenuScript>(), "characterPrefab", character, "storyScreen", story, "carSpottedController", carSpotted);
 		Set(main.GetComponent<RewardedVideoManager>(), "ratingsPopup", ratings);
+		// The popups and overlays each menu opens itself are closed until it does.
+		Closed(main.GetComponent<RewardedVideoManager>(), main, "adNotAvailablePopup", "AdWaitingOverlay");
+		Closed(garage.GetComponent<GarageMenuScript>(), garage, "adNotAvailablePopup", "AdWaitingOverlay");
+		Closed(costume.GetComponent<CostumeMenuScript>(), costume, "notEnoughCurrency", "blackOverlay");
+		Closed(race.GetComponent<RaceMenuScript>(), race, "cancelRacePopUp");
 		Set(carSpotted.GetComponent<CarSpottedController>(), "carSprites", Sprites(12));
 
 		// The story: pages of panels named Panel1, Panel2, ... (hidden until the main menu plays it).

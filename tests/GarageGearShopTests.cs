@@ -56,6 +56,7 @@ public class GarageGearShopTests : GameTest
 		GameController.instance.profile.SetHasSeenFirstAd(1);
 		Appodeal.rewardedVideoLoaded = true;
 		DateTime end = comet.repairEndTime;
+		Assert.False(Shown(garage, "adNotAvailablePopup") || Shown(garage, "AdWaitingOverlay"));
 		garage.WatchAdButtonCallBack();
 		Engine.Run(2.5f);
 		Assert.Equal((end.AddMinutes(-30), SportsCarStatus.Repaired, false, "5"), (RepairNotice(), comet.status, Shown(garage, "expediteAdButton"), Text(garage, "speedAmountText")));
@@ -89,7 +90,7 @@ public class GarageGearShopTests : GameTest
 		InventoryManager.SportsCars.CompleteRepair(2);
 		garage = OpenGarage();
 		SportsCarData viper = InventoryManager.SportsCars.GetCarForID(2);
-		Assert.Equal("10", Text(garage, "speedAmountText"));
+		Assert.Equal(("10", false), (Text(garage, "speedAmountText"), Shown(garage, "notEnoughCurrency")));
 		garage.SpeedButtonCallBack();
 		Assert.True(Shown(garage, "notEnoughCurrency"));
 		Assert.Equal((0, 9), (viper.speedLevel, InventoryManager.Currencies.GetBalance(CurrencyType.CarParts)));
@@ -186,7 +187,7 @@ public class GarageGearShopTests : GameTest
 		Engine.Run(1f);
 		Assert.Equal(("Plain Tee", "Equipped"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
 		Scroll(snapper, 2);
-		Assert.Equal(("Striped Tee", "Buy"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
+		Assert.Equal(("Striped Tee", "Buy", false), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText"), Shown(wardrobe, "notEnoughCurrency")));
 
 		wardrobe.EquipButtonCallBack();
 		Assert.True(Shown(wardrobe, "notEnoughCurrency") && PlayerPrefs.GetInt("Top1") == 0);
@@ -219,7 +220,7 @@ public class GarageGearShopTests : GameTest
 		ShopMenuScript shop = Find<ShopMenuScript>();
 		IStoreController store = (IStoreController)Get(shop, "m_StoreController");
 		Assert.Equal(new[] { "gold_100", "cash_doubler", "cash_5000" }, store.products.all.Select(p => p.definition.id));
-		Assert.True(shop.gameObject.activeSelf && Shown(shop, "headStartGameObject") && !Shown(shop, "bundlesGameobject"));
+		Assert.True(shop.gameObject.activeSelf && Shown(shop, "headStartGameObject") && !Shown(shop, "bundlesGameobject") && !Shown(shop, "notEnoughCurrencyPopUpWithOkButtonBoosts"));
 		// The boosts need cash: with 5, the headstart (1000) and the mystery box (2200) are refused.
 		shop.BuyHeadStart();
 		shop.OpenMysteryBox();
@@ -227,7 +228,7 @@ public class GarageGearShopTests : GameTest
 		Assert.Equal((0, 5), (InventoryManager.Consumables.Headstarts, InventoryManager.Currencies.GetBalance(CurrencyType.Standard)));
 		shop.NotEnoughCurrencyPopUpOkCallbackBoosts();
 		shop.ShowBundles();
-		Assert.True(Shown(shop, "bundlesGameobject") && !Shown(shop, "mysteryBoxGameObject"));
+		Assert.True(Shown(shop, "bundlesGameobject") && !Shown(shop, "mysteryBoxGameObject") && !Shown(shop, "notEnoughCurrencyPopUpWithOkButtonBundles"));
 
 		// Unpaid: refused, nothing added.
 		Product("gold_100").OnBuyCallback();
@@ -237,6 +238,7 @@ public class GarageGearShopTests : GameTest
 		shop.NotEnoughCurrencyPopUpOkCallbackBBundles();
 
 		UnityPurchasing.SetPaidForTest("gold_100");
+		Assert.False(Shown(shop, "purchaseSucessful"));
 		Product("gold_100").OnBuyCallback();
 		Assert.Equal((100, true, 1), (InventoryManager.Currencies.GetBalance(CurrencyType.Premium), Shown(shop, "purchaseSucessful"), ProgressManager.Stats.TotalInAppPurchases));
 		Engine.Run(2.5f);

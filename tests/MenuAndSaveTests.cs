@@ -89,6 +89,7 @@ public class MenuAndSaveTests : GameTest
 		Engine.FindAll<RaceEventButton>().First(b => Get(b, "raceEventItem") == race).SelectRace();
 		RaceMenuScript raceMenu = Find<RaceMenuScript>();
 		int raceId = LocalNotificationManager.instance.RACE_NOTIF_ID + race.ID;
+		Assert.False(((GameObject)Get(raceMenu, "notEnoughCashPopoup")).activeSelf);
 		raceMenu.ExpediteRace();
 		Assert.True(((GameObject)Get(raceMenu, "notEnoughCashPopoup")).activeSelf);
 		Assert.False(race.IsUnlocked || LocalNotifications.scheduled.ContainsKey(raceId));

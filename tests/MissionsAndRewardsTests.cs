@@ -154,6 +154,7 @@ public class MissionsAndRewardsTests : GameTest
 		PastTutorial();
 		Play();
 		GameplayManager.ingameTracker.CashCollected(20);
+		Assert.False(Shown(Find<IngameMenuController>(), "notEnoughCurrencyPopup"));
 		GameplayManager.instance.SkipButton(PauseMissionPanels()[0]);
 		Engine.Run(1);
 		Assert.True(Shown(Find<IngameMenuController>(), "notEnoughCurrencyPopup"));
@@ -173,6 +174,7 @@ public class MissionsAndRewardsTests : GameTest
 		PastTutorial();
 		Find<MainMenuScript>().ShopButttonCallback();
 		ShopMenuScript shop = Find<ShopMenuScript>();
+		Assert.False(Shown(shop, "notEnoughCurrencyPopUpWithOkButtonBoosts"));
 		shop.OpenMysteryBox();
 		Assert.Null(Find<MysteryBoxScript>());
 		Assert.True(Shown(shop, "notEnoughCurrencyPopUpWithOkButtonBoosts"));
@@ -229,7 +231,7 @@ public class MissionsAndRewardsTests : GameTest
 	{
 		PastTutorial();
 		RewardedVideoManager videos = Find<RewardedVideoManager>();
-		Assert.Equal("1", Text(videos, "adsAvailableText"));
+		Assert.Equal(("1", false, false), (Text(videos, "adsAvailableText"), Shown(videos, "adNotAvailablePopup"), Shown(videos, "AdWaitingOverlay")));
 		videos.RewardedVideoButtonCallBack();
 		Assert.True(Shown(videos, "adConfirmationPopup"));
 		videos.ConfirmShowRewardedVideo();

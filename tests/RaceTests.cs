@@ -51,7 +51,7 @@ public class RaceTests : GameTest
 		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
 		Assert.True(GameplayManager.instance.GetRacingMode());
 		IngameMenuController canvas = Find<IngameMenuController>();
-		Assert.True(Shown(canvas, "race2"));
+		Assert.True(Shown(canvas, "race2") && !Shown(canvas, "raceResultScreen"));
 		Assert.Equal(4, GameplayManager.racingModeManager.AllCars.Count(car => car != null && (VehicleType)Get(car.GetComponent<Vehicle>(), "vehicleType") == VehicleType.SportsCarAI));
 
 		for (int i = 0; i < 60 && !GameplayManager.instance.GetRaceFinished(); i++)
@@ -78,7 +78,7 @@ public class RaceTests : GameTest
 		Assert.True(Shown(first, "lockedParent"));
 		Assert.Matches(@"^ ?\d+m \d+ s$", Text(first, "timeRemaining"));
 		first.SelectRace();
-		Assert.True(Shown(map, "lockedDetailedDisplay"));
+		Assert.True(Shown(map, "lockedDetailedDisplay") && !Shown(map, "notEnoughCashPopoup"));
 		map.ExpediteRace();
 		Assert.True(Shown(map, "notEnoughCashPopoup"));
 		Assert.False(ProgressManager.RacesManager.AllEvents[0].IsUnlocked);
@@ -99,6 +99,7 @@ public class RaceTests : GameTest
 	{
 		RaceMenuScript map = RaceMap();
 		Slot(map, 11).SelectRace();
+		Assert.False(Shown(map, "notEnoughCashPopoup") || Shown(map, "carRequiredNotAvailable"));
 		map.StartRace();
 		Assert.True(Shown(map, "notEnoughCashPopoup"));
 		Assert.Equal(5, Balance(CurrencyType.Standard));
@@ -117,6 +118,7 @@ public class RaceTests : GameTest
 		Slot(map, 0).SelectRace();
 		map.StartRace();
 		Engine.Run(4f);
+		Assert.False(Shown(Find<IngameMenuController>(), "quitRaceConfirmationPopup"));
 		GameplayManager.instance.HomeButtonRaceHUD();
 		Assert.True(Shown(Find<IngameMenuController>(), "quitRaceConfirmationPopup"));
 		Assert.True(GameplayManager.instance.gamePaused);

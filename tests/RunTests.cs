@@ -349,6 +349,7 @@ public class RunTests : GameTest
 
 		// The doubler: the video gone, the popup says so; loaded, the cash is added again.
 		Appodeal.rewardedVideoLoaded = false;
+		Assert.False(Screen("noAdAvailablePopup").activeSelf);
 		Menus.CashDoublerButton();
 		Assert.True(Screen("noAdAvailablePopup").activeSelf);
 		Menus.NoAdAvailablePopupOkButton();
