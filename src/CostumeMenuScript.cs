@@ -236,6 +236,7 @@ public class CostumeMenuScript : BaseMenu
         // Set before UpdateUIforSubmenu because that method reads currentSubmenu, not its
         // argument, to pick the shown item.
         currentSubmenu = CostumeItemTypes.Top;
+        snapper.SetNumberOfElements(topsList.Count, topsList.Count);
 
         UpdateUIforSubmenu(CostumeItemTypes.Top);
         characterController.UpdateCharacter(CostumeItemTypes.Top, equipedIdTop);
@@ -379,6 +380,7 @@ public class CostumeMenuScript : BaseMenu
         Debug.Log("Tops:");
         currentSubmenu = CostumeItemTypes.Top;
         // Snaps to the equipped top, using the snapper's one-based index.
+        snapper.SetNumberOfElements(topsList.Count, equipedIdTop + 1);
         snapper.SnapToIndex(equipedIdTop + 1);
         contentArea.GetComponent<RectTransform>().sizeDelta = new Vector2(contentArea.GetComponent<RectTransform>().sizeDelta.x, (186) + 50 * (topsList.Count - 1));
         UpdateUIforSubmenu(CostumeItemTypes.Top);
@@ -388,6 +390,7 @@ public class CostumeMenuScript : BaseMenu
     {
         Debug.Log("Bottoms");
         currentSubmenu = CostumeItemTypes.Bottom;
+        snapper.SetNumberOfElements(bottomList.Count, equipedIdBottom + 1);
         snapper.SnapToIndex(equipedIdBottom + 1);
         contentArea.GetComponent<RectTransform>().sizeDelta = new Vector2(contentArea.GetComponent<RectTransform>().sizeDelta.x, (186) + 50 * (bottomList.Count - 1));
         UpdateUIforSubmenu(CostumeItemTypes.Bottom);
@@ -397,6 +400,7 @@ public class CostumeMenuScript : BaseMenu
     {
         Debug.Log("Accessories");
         currentSubmenu = CostumeItemTypes.Accessories;
+        snapper.SetNumberOfElements(accessoriesList.Count, equipedIdAccessories + 1);
         snapper.SnapToIndex(equipedIdAccessories + 1);
         contentArea.GetComponent<RectTransform>().sizeDelta = new Vector2(contentArea.GetComponent<RectTransform>().sizeDelta.x, (186) + 50 * (accessoriesList.Count - 1));
         UpdateUIforSubmenu(CostumeItemTypes.Accessories);
@@ -406,6 +410,7 @@ public class CostumeMenuScript : BaseMenu
     {
         Debug.Log("Shoes");
         currentSubmenu = CostumeItemTypes.Shoes;
+        snapper.SetNumberOfElements(shoesList.Count, equipedIdShoes + 1);
         snapper.SnapToIndex(equipedIdShoes + 1);
         contentArea.GetComponent<RectTransform>().sizeDelta = new Vector2(contentArea.GetComponent<RectTransform>().sizeDelta.x, (186) + 50 * (shoesList.Count - 1));
          UpdateUIforSubmenu(CostumeItemTypes.Shoes);

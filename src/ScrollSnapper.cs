@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Snaps a horizontal list to one element, lerping the content there over frames. Element indices
-/// are 1-based; an index outside the list is clamped to it.
+/// are 1-based; an index outside the list is clamped to it. A swipe to the left steps to the next
+/// element, to the right to the previous one.
 /// </summary>
 public class ScrollSnapper : MonoBehaviour
 {
@@ -39,6 +40,28 @@ public class ScrollSnapper : MonoBehaviour
 	{
 		targetIndex = ClampIndex(index);
 		lerping = true;
+	}
+
+	void OnEnable()
+	{
+		SwipeDetector.OnSwipe += SwipeDetector_OnSwipe;
+	}
+
+	void OnDisable()
+	{
+		SwipeDetector.OnSwipe -= SwipeDetector_OnSwipe;
+	}
+
+	void SwipeDetector_OnSwipe(SwipeData data)
+	{
+		if (data.Direction == SwipeDirection.Left)
+		{
+			SnapToIndex(targetIndex + 1);
+		}
+		else if (data.Direction == SwipeDirection.Right)
+		{
+			SnapToIndex(targetIndex - 1);
+		}
 	}
 
 	void Update()

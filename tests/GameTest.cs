@@ -53,6 +53,17 @@ public abstract class GameTest : IDisposable
 		return InventoryManager.Currencies.GetBalance(type);
 	}
 
+	// A press, a drag along x and a release, as a finger would.
+	protected static void Swipe(float fromX, float toX)
+	{
+		Input.SetMousePosition(new Vector3(fromX, 100, 0));
+		Input.SetMouseButton(0, true);
+		Engine.Step();
+		Input.SetMousePosition(new Vector3(toX, 100, 0));
+		Input.SetMouseButton(0, false);
+		Engine.Step();
+	}
+
 	protected static object Get(object target, string field)
 	{
 		return Field(target.GetType(), field).GetValue(target);

@@ -112,9 +112,10 @@ public class GarageGearShopTests : GameTest
 
 	static GameObject Worn(string item) => Find<DisplayCharacterController>().transform.Find(item).gameObject;
 
-	static void Scroll(ScrollSnapper snapper, int index)
+	// A drag over the list: to the left brings the next item, to the right the previous one.
+	static void Drag(bool toNext)
 	{
-		snapper.SnapToIndex(index);
+		Swipe(toNext ? 300 : 100, toNext ? 100 : 300);
 		Engine.Run(1f);
 	}
 
@@ -124,7 +125,6 @@ public class GarageGearShopTests : GameTest
 		Find<MainMenuScript>().CostumeButttonCallback();
 		Engine.Step();
 		GearMenuScript gear = Find<GearMenuScript>();
-		ScrollSnapper snapper = (ScrollSnapper)Get(gear, "snapper");
 		RectTransform tiles = (RectTransform)Get(gear, "scrollviewContent");
 		// The first visit opens the first tab holding a locked item one can afford: the free "None" accessory.
 		Assert.Equal(("None", 10), (Text(gear, "itemName"), tiles.childCount));
@@ -134,7 +134,7 @@ public class GarageGearShopTests : GameTest
 		Assert.True(Shown(gear, "equippedGo"));
 
 		// Not enough tops currency for the Striped Tee: the popup, and no mystery box with 5 cash.
-		Scroll(snapper, 2);
+		Drag(true);
 		Assert.Equal(("Striped Tee", true, "10"), (Text(gear, "itemName"), Shown(gear, "buyButton"), ((GameObject)Get(gear, "shirtCost")).GetComponent<TextMeshProUGUI>().text));
 		gear.BuyCallBack();
 		Assert.Equal((true, true, false, Locked), (Shown(gear, "notEnoughPopup"), Shown(gear, "notEnoughCashText"), Shown(gear, "mysteryBoxBuyButton"), Tops()[1]));
@@ -159,13 +159,13 @@ public class GarageGearShopTests : GameTest
 		Engine.Step();
 		Assert.Equal(("Sneakers", 7), (Text(gear, "itemName"), tiles.childCount));
 		gear.ShowTopGear();
-		Scroll(snapper, 1);
+		Drag(false);
 		Assert.True(Shown(gear, "equipButton"));
 		gear.EquipCallBack();
 		Assert.Equal(new[] { Equipped, Unlocked }, Tops());
 
 		// Back on the main menu (from a preview of another top) the character wears the outfit; it is saved.
-		Scroll(snapper, 2);
+		Drag(true);
 		Assert.True(Worn("Top1").activeSelf);
 		gear.BackButtonCallBack();
 		Engine.Step();
@@ -180,13 +180,12 @@ public class GarageGearShopTests : GameTest
 	{
 		Find<MainMenuScript>().CostumeButttonCallback();
 		CostumeMenuScript wardrobe = Find<CostumeMenuScript>();
-		ScrollSnapper snapper = ((GameObject)Get(wardrobe, "scrollView")).GetComponent<ScrollSnapper>();
 		Assert.True(wardrobe.gameObject.activeSelf);
 
 		wardrobe.TopsButtonFunction();
 		Engine.Run(1f);
 		Assert.Equal(("Plain Tee", "Equipped"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
-		Scroll(snapper, 2);
+		Drag(true);
 		Assert.Equal(("Striped Tee", "Buy", false), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText"), Shown(wardrobe, "notEnoughCurrency")));
 
 		wardrobe.EquipButtonCallBack();
@@ -207,6 +206,12 @@ public class GarageGearShopTests : GameTest
 		wardrobe.TopsButtonFunction();
 		Engine.Run(1f);
 		Assert.Equal(("Striped Tee", "Equipped"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
+
+		// Dragged back to the owned Plain Tee, which is equipped again.
+		Drag(false);
+		Assert.Equal(("Plain Tee", "Equip"), (Text(wardrobe, "costumeName"), Text(wardrobe, "equipButtonText")));
+		wardrobe.EquipButtonCallBack();
+		Assert.Equal((2, 1), (PlayerPrefs.GetInt("Top0"), PlayerPrefs.GetInt("Top1")));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -264,15 +269,5 @@ public class GarageGearShopTests : GameTest
 		Find<MainMenuScript>().ShopButttonCallback();
 		Assert.False(Find<ShopMenuScript>().cashDoublerButton.interactable);
 		Assert.Equal(10005, InventoryManager.Currencies.GetBalance(CurrencyType.Standard));
-	}
-
-	static void Swipe(float fromX, float toX)
-	{
-		Input.SetMousePosition(new Vector3(fromX, 100, 0));
-		Input.SetMouseButton(0, true);
-		Engine.Step();
-		Input.SetMousePosition(new Vector3(toX, 100, 0));
-		Input.SetMouseButton(0, false);
-		Engine.Step();
 	}
 }

@@ -36,28 +36,39 @@ public class RuleTests : GameTest
 		Assert.True(MyMath.CircleRectangleIntersectTest(rect, new Vector2(4.6f, 2.6f), 1f));
 	}
 
+	// One drag moves both lists shown on the gear screen, one item a drag, never past either end.
 	[Fact]
-	public void GearMenuListSnapsToOneItemOverFrames()
+	public void GearAndWardrobeListsStepOneItemADragAndStopAtTheirEnds()
 	{
 		Find<MainMenuScript>().CostumeButttonCallback();
 		GearMenuScript gear = Find<GearMenuScript>();
+		CostumeMenuScript wardrobe = Find<CostumeMenuScript>();
 		ScrollSnapper snapper = (ScrollSnapper)Get(gear, "snapper");
 		gear.ShowTopGear();
 		Engine.Step();
 		Assert.Equal(1, snapper.GetElementIndex());
 
-		snapper.SnapToIndex(3);
-		Engine.Step();
+		Swipe(300, 100);
+		Swipe(300, 100);
 		Assert.True(snapper.IsLerping());
 		Engine.Run(1f);
 		Assert.False(snapper.IsLerping());
-		Assert.Equal(3, snapper.GetElementIndex());
 		Assert.Equal(-400f, ((RectTransform)Get(snapper, "content")).anchoredPosition.x);
 		Assert.Equal(InventoryManager.ClothingTops.ItemsList[2].name, ((TextMeshProUGUI)Get(gear, "itemName")).text);
 
-		snapper.SnapToIndex(99);
-		Engine.Run(2f);
-		Assert.Equal(InventoryManager.ClothingTops.ItemsList.Count, snapper.GetElementIndex());
+		// A short move is no drag; past the last top both lists stay on it.
+		Swipe(300, 290);
+		Engine.Run(1f);
+		Assert.Equal(3, snapper.GetElementIndex());
+		for (int i = 0; i < 9; i++)
+			Swipe(300, 100);
+		Engine.Run(1f);
+		string last = InventoryManager.ClothingTops.ItemsList.Last().name;
+		Assert.Equal((7, last, last), (snapper.GetElementIndex(), ((TextMeshProUGUI)Get(gear, "itemName")).text, ((TextMeshProUGUI)Get(wardrobe, "costumeName")).text));
+		for (int i = 0; i < 9; i++)
+			Swipe(100, 300);
+		Engine.Run(1f);
+		Assert.Equal(InventoryManager.ClothingTops.ItemsList[0].name, ((TextMeshProUGUI)Get(wardrobe, "costumeName")).text);
 		Assert.Empty(Engine.Errors);
 	}
 
