@@ -17,7 +17,7 @@ public class CustomToggle : MonoBehaviour
     /// <summary>
     /// Reads the profile every time the object is enabled, so the toggle shows the stored value
     /// whenever the settings screen reopens. Profile values are ints: 0 means off and any other
-    /// value means on.
+    /// value means on; the tutorial's stored "seen" flag is the inverse of its tick (see OnToggle).
     /// </summary>
     public void OnEnable()
     {
@@ -27,11 +27,11 @@ public class CustomToggle : MonoBehaviour
         {
             if (GameController.instance.profile.GetHasSeenTutorial() == 0)
             {
-                toggle.isOn = false;
+                toggle.isOn = true;
             }
             else
             {
-                toggle.isOn = true;
+                toggle.isOn = false;
             }
         }
         else if (settingsToggleEnum == SettingsToggleEnum.Sfx)

@@ -110,9 +110,8 @@ public class HUDScript : MonoBehaviour
             // mid-count starts from the figure on screen. The text must parse as an int with
             // thousands separators; any other format throws here.
             cashStartAmount = int.Parse(cashCurrencyHUDText.text, NumberStyles.AllowThousands);
-            // For example, a display of "1,200" and an Amount of -200 gives a start of 1200 and a
-            // final value of 1000.
-            cashfinalAmount = int.Parse(cashCurrencyHUDText.text, NumberStyles.AllowThousands) + obj.Amount;
+            // The count ends on the real balance, so a second change during a count ends right too.
+            cashfinalAmount = InventoryManager.Currencies.GetBalance(CurrencyType.Standard);
             cashCostTochange = obj;
             cashHudPosition.gameObject.GetComponent<Animator>().SetTrigger("ShowFlicking");
             // The reward effect is spawned only for gains; spending still counts down and
@@ -132,7 +131,7 @@ public class HUDScript : MonoBehaviour
         {
 
             coinStartAmount = int.Parse(premiumCurrencyHUDText.text, NumberStyles.AllowThousands);
-            coinfinalAmount = int.Parse(premiumCurrencyHUDText.text, NumberStyles.AllowThousands) + obj.Amount;
+            coinfinalAmount = InventoryManager.Currencies.GetBalance(CurrencyType.Premium);
             coinCostTochange = obj;
             coinHudPosition.gameObject.GetComponent<Animator>().SetTrigger("ShowFlicking");
             if (obj.Amount >= 0)
@@ -147,7 +146,7 @@ public class HUDScript : MonoBehaviour
         else if (obj.Currency == CurrencyType.CarParts)
         {
             gearStartAmount = int.Parse(gearsCurrencyHUDText.text, NumberStyles.AllowThousands);
-            gearfinalAmount = int.Parse(gearsCurrencyHUDText.text, NumberStyles.AllowThousands) + obj.Amount;
+            gearfinalAmount = InventoryManager.Currencies.GetBalance(CurrencyType.CarParts);
             gearCostTochange = obj;
             gearHudPosition.gameObject.GetComponent<Animator>().SetTrigger("ShowFlicking");
             if (obj.Amount >= 0)

@@ -79,8 +79,7 @@ public class LeaderboardMenuScript : BaseMenu
         {
             myHeadingName.SetText(currentPlayerScore.displayName);
             myHeadingScore.SetText(currentPlayerScore.value+"");
-            // Any rank above 100, including the value 30000 set in DummyFunction, is shown as
-            // ">100".
+            // Any rank above 100 is shown as ">100".
             if(playerRank > 100)
             {
                 myHeadingRank.SetText(">100");
@@ -171,6 +170,7 @@ public class LeaderboardMenuScript : BaseMenu
     private void GPGManager_LoadCurrentPlayerLeaderboardScoreSucceededEvent(GPGScore obj)
     {
         currentPlayerScore = obj;
+        playerRank = obj.rank;
         SetPlayerData();
 
     }
@@ -179,8 +179,7 @@ public class LeaderboardMenuScript : BaseMenu
 
 
     /// <summary>
-    /// Builds one row per fetched score and updates playerRank while iterating. The rank left after
-    /// the loop comes from the last entry checked.
+    /// Builds one row per fetched score, each showing its own rank.
     /// </summary>
     public void DummyFunction()
     {
@@ -191,10 +190,6 @@ public class LeaderboardMenuScript : BaseMenu
 
 
             Debug.Log("Name::" + scoreList[x].displayName + " Rank::" + scoreList[x].rank + " Score::" + scoreList[x].value);
-            if (scoreList[x].value < currentPlayerScore.value)
-                playerRank = scoreList[x].rank++;
-            else
-                playerRank = 30000;
             GameObject newButton = Instantiate(leaderBoardButtonPrefab) as GameObject;
             // Rows alternate between fully opaque and fully transparent backgrounds to give
             // striped lines.

@@ -26,6 +26,12 @@ public class LocalNotificationManager : MonoBehaviour
 
 	public void ScheduleLocalNotification(DateTime when, string title, string text, int id)
 	{
+		// Nothing is scheduled while the setting is off. PlayerProfile's key is read here, as the
+		// first call comes before GameController is awake; unset, it is on, as at first launch.
+		if (PlayerPrefs.GetInt("GetCanSeenNotification", 1) == 0)
+		{
+			return;
+		}
 		UTNotifications.LocalNotifications.Schedule(when, title, text, id);
 	}
 

@@ -3,6 +3,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Analytics;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UTNotifications;
 using Xunit;
@@ -67,6 +68,20 @@ public class MenuAndSaveTests : GameTest
 		Engine.Run(1.5f);
 		Assert.Equal("1,005", cash.text);
 
+		// Gold bought from the HUD's shop button, then traded for cash twice, the second time while
+		// the counts run: each count ends on the real balance, and both trades are paid out.
+		hud.OpenShop();
+		UnityPurchasing.SetPaidForTest("gold_100");
+		IAPItem gold = Engine.FindAll<IAPItem>().Single(i => i.productID == "gold_100"), cashForGold = Engine.FindAll<IAPItem>().Single(i => i.productID == "cash_5000");
+		gold.OnBuyCallback();
+		cashForGold.BuyCashFromGoldBar();
+		Engine.Run(1f);
+		cashForGold.BuyCashFromGoldBar();
+		Engine.Run(2.5f);
+		Assert.Equal(("0", "11,005", 11005), (((TextMeshProUGUI)Get(hud, "premiumCurrencyHUDText")).text, cash.text, Balance(CurrencyType.Standard)));
+		Find<ShopMenuScript>().BackButtonCallBack();
+		Engine.Run(1f);
+
 		main.PlayButttonCallback();
 		Assert.True(Menu(MenuType.LoadingScreen).activeSelf);
 		Engine.Run(0.4f);
@@ -122,7 +137,9 @@ public class MenuAndSaveTests : GameTest
 		Assert.Empty(LocalNotifications.scheduled);
 		Assert.Empty(Engine.Errors);
 
+		// Off, the next launch schedules none for the locked races.
 		Restart();
+		Assert.Empty(LocalNotifications.scheduled);
 		Find<MainMenuScript>().SettingsButttonCallback();
 		Engine.Step();
 		Assert.Equal(0, GameController.instance.profile.GetCanSeenNotification());

@@ -78,6 +78,11 @@ public class SettingsTutorialLeaderboardTests : GameTest
 		tutorialToggle.OnToggle();
 		Assert.Equal(0, PlayerPrefs.GetInt("HasSeenTutorial"));
 		Assert.True(((Transform)Get(tutorialToggle, "trueImage")).gameObject.activeSelf);
+		// The settings screen reopened shows it checked.
+		settings.HomeButtonCallback();
+		Engine.Run(1f);
+		Find<MainMenuScript>().SettingsButttonCallback();
+		Assert.True(tutorialToggle.GetComponent<Toggle>().isOn);
 
 		settings.PrivacyPolicyCallback();
 		Assert.EndsWith("/privacy-policy", Application.LastOpenedUrl);
@@ -234,6 +239,7 @@ public class SettingsTutorialLeaderboardTests : GameTest
 		int score = GameplayManager.instance.GetScore();
 		Assert.True(score > 0);
 		GPGManager.SubmitScoreFor("YOUR_LEADERBOARD_ID", "Ann", 1000000);
+		GPGManager.SubmitScoreFor("YOUR_LEADERBOARD_ID", "Oskar", 0);
 		GameplayManager.instance.MainMenu();
 		Engine.Run(1f);
 
@@ -242,10 +248,10 @@ public class SettingsTutorialLeaderboardTests : GameTest
 		board = Find<LeaderboardMenuScript>();
 		Assert.False(((GameObject)Get(board, "FetchingScoresOverlay")).activeSelf);
 		LeadderboardRow[] rows = ((GameObject)Get(board, "scrollViewContent")).GetComponentsInChildren<LeadderboardRow>();
-		Assert.Equal(new[] { "1 Ann 1000000", "2 You " + score },
+		Assert.Equal(new[] { "1 Ann 1000000", "2 You " + score, "3 Oskar 0" },
 			rows.Select(row => ((TextMeshProUGUI)Get(row, "rankText")).text + " " + ((TextMeshProUGUI)Get(row, "nameText")).text + " " + ((TextMeshProUGUI)Get(row, "scoreText")).text));
-		Assert.Equal("You", ((TextMeshProUGUI)Get(board, "myHeadingName")).text);
-		Assert.Equal(score.ToString(), ((TextMeshProUGUI)Get(board, "myHeadingScore")).text);
+		// The header: the player's own entry and rank.
+		Assert.Equal(("You", score.ToString(), "2"), (((TextMeshProUGUI)Get(board, "myHeadingName")).text, ((TextMeshProUGUI)Get(board, "myHeadingScore")).text, ((TextMeshProUGUI)Get(board, "myHeadingRank")).text));
 		Assert.Empty(Engine.Errors);
 	}
 }
