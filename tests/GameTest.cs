@@ -48,6 +48,9 @@ public abstract class GameTest : IDisposable
 		return Engine.FindAll<T>().FirstOrDefault();
 	}
 
+	// The shop's store item for a product.
+	protected static IAPItem Product(string id) => Engine.FindAll<IAPItem>().Single(item => item.productID == id);
+
 	protected static int Balance(CurrencyType type)
 	{
 		return InventoryManager.Currencies.GetBalance(type);

@@ -215,8 +215,6 @@ public class GarageGearShopTests : GameTest
 		Assert.Empty(Engine.Errors);
 	}
 
-	static IAPItem Product(string id) => Engine.FindAll<IAPItem>().Single(item => item.productID == id);
-
 	[Fact]
 	public void ShopSellsGoldAndTheCashDoublerOnlyWhenPaid()
 	{

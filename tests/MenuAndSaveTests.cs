@@ -72,11 +72,10 @@ public class MenuAndSaveTests : GameTest
 		// the counts run: each count ends on the real balance, and both trades are paid out.
 		hud.OpenShop();
 		UnityPurchasing.SetPaidForTest("gold_100");
-		IAPItem gold = Engine.FindAll<IAPItem>().Single(i => i.productID == "gold_100"), cashForGold = Engine.FindAll<IAPItem>().Single(i => i.productID == "cash_5000");
-		gold.OnBuyCallback();
-		cashForGold.BuyCashFromGoldBar();
+		Product("gold_100").OnBuyCallback();
+		Product("cash_5000").BuyCashFromGoldBar();
 		Engine.Run(1f);
-		cashForGold.BuyCashFromGoldBar();
+		Product("cash_5000").BuyCashFromGoldBar();
 		Engine.Run(2.5f);
 		Assert.Equal(("0", "11,005", 11005), (((TextMeshProUGUI)Get(hud, "premiumCurrencyHUDText")).text, cash.text, Balance(CurrencyType.Standard)));
 		Find<ShopMenuScript>().BackButtonCallBack();

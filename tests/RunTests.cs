@@ -301,7 +301,7 @@ public class RunTests : GameTest
 				Assert.True(Screen("notEnoughCurrencyPopup").activeSelf && popup.activeSelf && Run.almostDead);
 				Menus.ShopFromNotEnoughCurrencyPopup();
 				UnityPurchasing.SetPaidForTest("gold_100");
-				Engine.FindAll<IAPItem>().First(i => i.productID == "gold_100").OnBuyCallback();
+				Product("gold_100").OnBuyCallback();
 				Menus.SetShop(false);
 				gold = Balance(CurrencyType.Premium);
 				Assert.Equal(100, gold);
@@ -395,7 +395,7 @@ public class RunTests : GameTest
 		Assert.True(((GameObject)Get(shop, "notEnoughCurrencyPopUpWithOkButtonBoosts")).activeSelf);
 		shop.NotEnoughCurrencyPopUpOkCallbackBoosts();
 		UnityPurchasing.SetPaidForTest("cash_5000");
-		Engine.FindAll<IAPItem>().First(i => i.productID == "cash_5000").OnBuyCallback();
+		Product("cash_5000").OnBuyCallback();
 		shop.BuyHeadStart();
 		Assert.True(InventoryManager.Consumables.Headstarts == 1 && Balance(CurrencyType.Standard) == 4005);
 		Assert.Equal("You have: 1", ((TextMeshProUGUI)Get(shop, "headstartText")).text);
