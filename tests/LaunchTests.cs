@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UTNotifications;
@@ -49,5 +51,32 @@ public class LaunchTests : GameTest
 		AssertARaceNotificationPerLockedRace();
 		Assert.InRange(LocalNotifications.scheduled[LocalNotificationManager.instance.RACE_NOTIF_ID + 5].when, available.AddSeconds(-5), available.AddSeconds(5));
 		Assert.Empty(Engine.Errors);
+	}
+
+	// Job 1: a save that cannot be read (garbage, cut short, or holding something that is not a
+	// saved game) counts as none: the launch reaches the main menu from the first-ever state.
+	[Fact]
+	public void AnUnreadableSaveLaunchesFromTheFirstEverState()
+	{
+		string save = Path.Combine(saveDir, "g.s");
+		byte[] saved = File.ReadAllBytes(save);
+		Action<Stream>[] unreadable =
+		{
+			file => file.Write(Encoding.ASCII.GetBytes("not a saved game")),
+			file => file.Write(saved, 0, saved.Length / 2),
+#pragma warning disable SYSLIB0011
+			file => new BinaryFormatter().Serialize(file, new Version(1, 2)),
+#pragma warning restore SYSLIB0011
+		};
+		foreach (Action<Stream> write in unreadable)
+		{
+			using (FileStream file = File.Create(save))
+				write(file);
+			Restart();
+			Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+			Assert.True(Find<MainMenuScript>().gameObject.activeSelf);
+			Assert.Equal((1, 5), (ProgressManager.Stats.TotalAppLaunches, Balance(CurrencyType.Standard)));
+			Assert.Empty(Engine.Errors);
+		}
 	}
 }
