@@ -34,13 +34,17 @@ public class FileData
             //  Once the correct order of columns is established, the game will be able to properlu parse the data
             for ( int j = 0; j < givenCSVGrid.GetLength( 0 ); ++j )
             {
-                // Titles must match exactly; a missing title adds nothing, which shifts every
-                // later mapping entry down by one.
+                // Titles must match exactly.
                 if ( givenCSVGrid[j, 0] == correctColumnsList[i] )
                 {
                     columnTitlesMapping.Add( j );
                     break;
                 }
+            }
+            //  A missing title is marked with -1, so every later title keeps its own place
+            if ( columnTitlesMapping.Count == i )
+            {
+                columnTitlesMapping.Add( -1 );
             }
 
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using System.Linq;
 
@@ -45,7 +46,7 @@ public abstract class BaseFileDataParser
         List<float> parsedFloatValues = new List<float>( separateStringValues.Length );
         for ( int i = 0; i < separateStringValues.Length; ++i )
         {
-            parsedFloatValues.Add( float.Parse( separateStringValues[i] ) );
+            parsedFloatValues.Add( float.Parse( separateStringValues[i], CultureInfo.InvariantCulture ) );
         }
 
         return parsedFloatValues;
@@ -172,13 +173,13 @@ public class PlayerControlsParser : BaseFileDataParser
         List<IParsedObject> dataContainerList = new List<IParsedObject>( 1 );
 
         PlayerControlParameters newParameters = new PlayerControlParameters();
-        newParameters.strafeSensitivity = float.Parse(givenData.CSVData[givenData.CorrectIndex( 0 ), 1] );
-        newParameters.jumpHeight = float.Parse( givenData.CSVData[givenData.CorrectIndex( 1 ), 1] );
-        newParameters.jumpAdditionalForwardSpeed = float.Parse( givenData.CSVData[givenData.CorrectIndex( 2 ), 1] );
-        newParameters.jumpGravity = float.Parse( givenData.CSVData[givenData.CorrectIndex( 3 ), 1] );
-        newParameters.landingSpeed = float.Parse( givenData.CSVData[givenData.CorrectIndex( 4 ), 1] );
-        newParameters.lassoRadius = float.Parse( givenData.CSVData[givenData.CorrectIndex( 5 ), 1] );
-        newParameters.lassoOffset = float.Parse( givenData.CSVData[givenData.CorrectIndex( 6 ), 1] );
+        newParameters.strafeSensitivity = float.Parse(givenData.CSVData[givenData.CorrectIndex( 0 ), 1], CultureInfo.InvariantCulture );
+        newParameters.jumpHeight = float.Parse( givenData.CSVData[givenData.CorrectIndex( 1 ), 1], CultureInfo.InvariantCulture );
+        newParameters.jumpAdditionalForwardSpeed = float.Parse( givenData.CSVData[givenData.CorrectIndex( 2 ), 1], CultureInfo.InvariantCulture );
+        newParameters.jumpGravity = float.Parse( givenData.CSVData[givenData.CorrectIndex( 3 ), 1], CultureInfo.InvariantCulture );
+        newParameters.landingSpeed = float.Parse( givenData.CSVData[givenData.CorrectIndex( 4 ), 1], CultureInfo.InvariantCulture );
+        newParameters.lassoRadius = float.Parse( givenData.CSVData[givenData.CorrectIndex( 5 ), 1], CultureInfo.InvariantCulture );
+        newParameters.lassoOffset = float.Parse( givenData.CSVData[givenData.CorrectIndex( 6 ), 1], CultureInfo.InvariantCulture );
         dataContainerList.Add( newParameters );
 
         return dataContainerList;
@@ -315,11 +316,11 @@ public class SportsCarsParser : BaseFileDataParser
             SportsCarData newItem = new SportsCarData();
             newItem.uid = int.Parse( givenData.CSVData[givenData.CorrectIndex( 0 ), i] );
             newItem.name = givenData.CSVData[givenData.CorrectIndex( 1 ), i];
-            newItem.handling = float.Parse( givenData.CSVData[givenData.CorrectIndex( 2 ), i] );
-            newItem.damage = float.Parse( givenData.CSVData[givenData.CorrectIndex( 3 ), i] );
-            newItem.patienceDuration = float.Parse( givenData.CSVData[givenData.CorrectIndex( 4 ), i] );
-            newItem.headStartDistance = float.Parse( givenData.CSVData[givenData.CorrectIndex( 5 ), i] );
-            newItem.acceleration = float.Parse( givenData.CSVData[givenData.CorrectIndex( 6 ), i] );
+            newItem.handling = float.Parse( givenData.CSVData[givenData.CorrectIndex( 2 ), i], CultureInfo.InvariantCulture );
+            newItem.damage = float.Parse( givenData.CSVData[givenData.CorrectIndex( 3 ), i], CultureInfo.InvariantCulture );
+            newItem.patienceDuration = float.Parse( givenData.CSVData[givenData.CorrectIndex( 4 ), i], CultureInfo.InvariantCulture );
+            newItem.headStartDistance = float.Parse( givenData.CSVData[givenData.CorrectIndex( 5 ), i], CultureInfo.InvariantCulture );
+            newItem.acceleration = float.Parse( givenData.CSVData[givenData.CorrectIndex( 6 ), i], CultureInfo.InvariantCulture );
 
             int repairDurationHours = int.Parse( givenData.CSVData[givenData.CorrectIndex( 7 ), i] );
             int repairDurationMinutes = int.Parse( givenData.CSVData[givenData.CorrectIndex( 8 ), i] );
@@ -387,12 +388,12 @@ public class VehicleDataParser : BaseFileDataParser
             VehicleData newData = new VehicleData();
             newData.uid = int.Parse( givenData.CSVData[givenData.CorrectIndex( 0 ), i] );
             newData.name = givenData.CSVData[givenData.CorrectIndex( 1 ), i];
-            newData.forwardSpeedUnmounted = float.Parse( givenData.CSVData[givenData.CorrectIndex( 2 ), i] );
-            newData.forwardSpeedMounted = float.Parse( givenData.CSVData[givenData.CorrectIndex( 3 ), i] );
-            newData.turnLerpRate = float.Parse( givenData.CSVData[givenData.CorrectIndex( 4 ), i] );
-            newData.health = float.Parse( givenData.CSVData[givenData.CorrectIndex( 5 ), i] );
-            newData.damage = float.Parse( givenData.CSVData[givenData.CorrectIndex( 6 ), i] );
-            newData.patienceDuration = float.Parse( givenData.CSVData[givenData.CorrectIndex( 7 ), i] );
+            newData.forwardSpeedUnmounted = float.Parse( givenData.CSVData[givenData.CorrectIndex( 2 ), i], CultureInfo.InvariantCulture );
+            newData.forwardSpeedMounted = float.Parse( givenData.CSVData[givenData.CorrectIndex( 3 ), i], CultureInfo.InvariantCulture );
+            newData.turnLerpRate = float.Parse( givenData.CSVData[givenData.CorrectIndex( 4 ), i], CultureInfo.InvariantCulture );
+            newData.health = float.Parse( givenData.CSVData[givenData.CorrectIndex( 5 ), i], CultureInfo.InvariantCulture );
+            newData.damage = float.Parse( givenData.CSVData[givenData.CorrectIndex( 6 ), i], CultureInfo.InvariantCulture );
+            newData.patienceDuration = float.Parse( givenData.CSVData[givenData.CorrectIndex( 7 ), i], CultureInfo.InvariantCulture );
 
             dataContainerList.Add( newData );
         }

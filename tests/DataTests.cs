@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -75,6 +76,48 @@ public class DataTests : GameTest
 					reversed[width - 1 - x, y] = grid[x, y];
 			Func<string[,], string> parse = g => JsonSerializer.Serialize(parsers[(int)type].ParseFileData(new FileData(g, columns.GetColumnTitlesFor(type))).Cast<object>(), new JsonSerializerOptions { IncludeFields = true });
 			Assert.Equal(parse(grid), parse(reversed));
+		}
+	}
+
+	// Job 25: a table from a build without a column that is not read (Races' IsLimitedTime) parses
+	// as the full one, and point decimals read the same under a comma-decimal locale.
+	[Fact]
+	public void AMissingUnreadColumnOrACommaLocaleChangesNoParsedValue()
+	{
+		DiskDataReader.Initialize();
+		var parsers = (List<BaseFileDataParser>)typeof(DiskDataReader).GetField("fileParsersList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		CSVColumns columns = new CSVColumns();
+		columns.Initialize();
+		DataFilesInfo files = new DataFilesInfo();
+		files.Initialize();
+		Func<DataFileType, string[,]> grid = type => CSVReader.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", files.GetPath(type) + ".csv")));
+		Func<string[,], string, int> column = (g, title) => Enumerable.Range(0, g.GetLength(0)).Single(x => g[x, 0] == title);
+		Func<DataFileType, string[,], List<IParsedObject>> parse = (type, g) => parsers[(int)type].ParseFileData(new FileData(g, columns.GetColumnTitlesFor(type)));
+
+		string[,] races = grid(DataFileType.Races);
+		int dropped = column(races, "IsLimitedTime");
+		string[,] fewer = new string[races.GetLength(0) - 1, races.GetLength(1)];
+		for (int x = 0; x < fewer.GetLength(0); x++)
+			for (int y = 0; y < fewer.GetLength(1); y++)
+				fewer[x, y] = races[x < dropped ? x : x + 1, y];
+		JsonSerializerOptions fields = new JsonSerializerOptions { IncludeFields = true };
+		Assert.Equal(JsonSerializer.Serialize(parse(DataFileType.Races, races).Cast<object>(), fields), JsonSerializer.Serialize(parse(DataFileType.Races, fewer).Cast<object>(), fields));
+
+		string[,] controls = grid(DataFileType.ControlMechanics), cars = grid(DataFileType.SportsCars);
+		controls[column(controls, "LassoOffset"), 1] = "2.5";
+		cars[column(cars, "Speed"), 1] = "40.5>50";
+		cars[column(cars, "Handling"), 1] = "10.5";
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			Assert.Equal(2.5f, ((PlayerControlParameters)parse(DataFileType.ControlMechanics, controls).Single()).lassoOffset);
+			SportsCarData car = (SportsCarData)parse(DataFileType.SportsCars, cars)[0];
+			Assert.Equal((10.5f, 40.5f), (car.handling, car.speed[0]));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }
