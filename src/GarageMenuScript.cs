@@ -908,9 +908,9 @@ public class GarageMenuScript : BaseMenu
     public void OnRewardeVideoClosedCallHandler(bool videoFinshed)
     {
         canShowExpediteButton = false;
+        AdWaitingOverlay.SetActive(false);
         if (videoFinshed)
         {
-            AdWaitingOverlay.SetActive(false);
             repairTimeAnimator.SetTrigger("TimeExpedite");
             InventoryManager.SportsCars.ExpediteRepair(carsDataList[carIncrementer].CarData.uid, TimeSpan.FromHours(0.5));
             ScheduleNotificationForCarRepair(InventoryManager.SportsCars.GetCarForID(carsDataList[carIncrementer].CarData.uid).repairEndTime);

@@ -149,7 +149,7 @@ public class RewardedVideoManager : MonoBehaviour
         if (FindObjectOfType<AdPluginManager>().IsAdAvailable())
         {
             FindObjectOfType<AdPluginManager>().ShowRewardedVideo(AdLocation.MainMenu);
-            // The overlay stays up until a finished-video callback hides it.
+            // The overlay stays up until the video's close callback hides it.
             AdWaitingOverlay.SetActive(true);
         }
         else
@@ -162,10 +162,11 @@ public class RewardedVideoManager : MonoBehaviour
 
     public void RewardedVideoShownCallBack(bool videoFinshed)
     {
-        // Only a finished video grants the box and advances the unlock queue.
+        // The overlay goes whatever the outcome; only a finished video grants the box and
+        // advances the unlock queue.
+        AdWaitingOverlay.SetActive(false);
         if (videoFinshed)
         {
-            AdWaitingOverlay.SetActive(false);
             GameController.instance.ShowVideoRewardMysteryBox();
             AdRewardSeen();
             if (ratingsPopup.GetComponent<RatingController>().GetSessionsSinceRatingsPopup())
@@ -291,19 +292,17 @@ public class RewardedVideoManager : MonoBehaviour
         else if (rewardedVideosCount == 3)
         {
             // All three ready: the two remaining slots stay ready and the freed slot reopens 8
-            // hours from now.
-            firstTimeReward = secondTimeReward;
-            secondTimeReward = thirdTimeReward;
-
+            // hours from now. They stay 8 hours apart, so the saved first slot rebuilds all three.
             DateTime currenttime = DateTime.Now;
+            firstTimeReward = currenttime.AddHours(-8).ToBinary().ToString();
+            secondTimeReward = currenttime.ToBinary().ToString();
             thirdTimeReward = currenttime.AddHours(8).ToBinary().ToString();
         }
         else if (rewardedVideosCount == 2)
         {
             // Two ready: one slot stays ready and the other two unlock 8 and 16 hours from now.
-            firstTimeReward = secondTimeReward;
-
             DateTime currenttime = DateTime.Now;
+            firstTimeReward = currenttime.ToBinary().ToString();
             secondTimeReward = currenttime.AddHours(8).ToBinary().ToString();
             thirdTimeReward = currenttime.AddHours(16).ToBinary().ToString();
         }

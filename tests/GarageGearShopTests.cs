@@ -77,6 +77,23 @@ public class GarageGearShopTests : GameTest
 		Assert.Equal(multiplier + 3, ProgressManager.Stats.ScoreMultiplier);
 	}
 
+	// A skipped repair video takes the waiting overlay down and leaves the repair as it was.
+	[Fact]
+	public void ASkippedRepairVideoTakesTheWaitingOverlayDown()
+	{
+		InventoryManager.SportsCars.UnlockCar(1);
+		GarageMenuScript garage = OpenGarage();
+		garage.RepairButtonCallBack();
+		GameController.instance.profile.SetHasSeenFirstAd(1);
+		Appodeal.rewardedVideoLoaded = true;
+		Appodeal.setRewardedVideoCallbacks(new SkippedVideo(Find<AdPluginManager>()));
+		DateTime end = InventoryManager.SportsCars.GetCarForID(1).repairEndTime;
+		garage.WatchAdButtonCallBack();
+		Engine.Run(2.5f);
+		Assert.Equal((false, end), (Shown(garage, "AdWaitingOverlay"), InventoryManager.SportsCars.GetCarForID(1).repairEndTime));
+		Assert.Empty(Engine.Errors);
+	}
+
 	[Fact]
 	public void GarageRefusesUpgradesWithoutPartsAndTellsWhatUnlocksACar()
 	{

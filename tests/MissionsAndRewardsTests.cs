@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppodealAds.Unity.Api;
+using AppodealAds.Unity.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -269,6 +270,12 @@ public class MissionsAndRewardsTests : GameTest
 		PlayerPrefs.SetString("FirstRewardedVideoAd", DateTime.Now.AddHours(-17).ToBinary().ToString());
 		PastTutorial();
 		Assert.Equal("3", Text(Find<RewardedVideoManager>(), "adsAvailableText"));
+		// A skipped video takes the waiting overlay down, brings no box and uses up no ad.
+		Appodeal.setRewardedVideoCallbacks(new SkippedVideo(Find<AdPluginManager>()));
+		WatchAd(Find<RewardedVideoManager>());
+		Assert.Equal((false, "3"), (Shown(Find<RewardedVideoManager>(), "AdWaitingOverlay"), Text(Find<RewardedVideoManager>(), "adsAvailableText")));
+		Assert.Null(Find<MysteryBoxScript>());
+		Appodeal.setRewardedVideoCallbacks(Find<AdPluginManager>());
 		WatchAd(Find<RewardedVideoManager>());
 		Assert.Null(Find<AppoDealContainer>());
 		TapOpenBox();
@@ -282,6 +289,14 @@ public class MissionsAndRewardsTests : GameTest
 		TapOpenBox();
 		Assert.Equal("0", Text(videos, "adsAvailableText"));
 		Assert.NotEmpty(Text(videos, "timeRemainingText"));
+
+		// All three open for more than 8 hours: one watched leaves two after a restart.
+		PlayerPrefs.SetString("FirstRewardedVideoAd", DateTime.Now.AddHours(-25).ToBinary().ToString());
+		Restart();
+		WatchAd(Find<RewardedVideoManager>());
+		TapOpenBox();
+		Restart();
+		Assert.Equal("2", Text(Find<RewardedVideoManager>(), "adsAvailableText"));
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -306,4 +321,17 @@ public class MissionsAndRewardsTests : GameTest
 		Assert.Equal(new[] { 1, 5, 9 }, shown);
 		Assert.Empty(Engine.Errors);
 	}
+}
+
+// The device's side of a skipped rewarded video: shown and closed, never finished.
+class SkippedVideo : IRewardedVideoAdListener
+{
+	readonly IRewardedVideoAdListener ads;
+	public SkippedVideo(IRewardedVideoAdListener ads) { this.ads = ads; }
+	public void onRewardedVideoShown() => ads.onRewardedVideoShown();
+	public void onRewardedVideoClosed(bool finished) => ads.onRewardedVideoClosed(false);
+	public void onRewardedVideoFinished(double amount, string name) { }
+	public void onRewardedVideoLoaded(bool precache) { }
+	public void onRewardedVideoFailedToLoad() { }
+	public void onRewardedVideoExpired() { }
 }
