@@ -170,8 +170,8 @@ public class AnalyticsManager : MonoBehaviour
 	public void LogGameStartEvent(IDictionary<string, object> eventData)
 	{
 		AnalyticsEvent.GameStart(eventData: eventData);
-		FirebaseAnalytics.LogEvent(String.Empty, SetParamsValues(eventData));
-		appFlyerInstance.TrackRichEvent(String.Empty, SetDictionaryValues(eventData));
+		FirebaseAnalytics.LogEvent("GameStart", SetParamsValues(eventData));
+		appFlyerInstance.TrackRichEvent("GameStart", SetDictionaryValues(eventData));
 	}
 	public void LogIAPTransaction(string transactionContext, float price, string itemId, string itemType, string level, string transactionId, IDictionary<string,object> eventData)
 	{
@@ -265,8 +265,9 @@ public class AnalyticsManager : MonoBehaviour
 			{
 				foreach (KeyValuePair<string, object> entry in lastEventData)
 				{
-					// A key named last_event_name in the saved data would make Add throw.
-					eventData.Add(entry.Key, entry.Value);
+					// A key already set here, such as last_event_name in the saved data of an
+					// earlier quit event, keeps its new value.
+					eventData.TryAdd(entry.Key, entry.Value);
 				}
 			}
 			// Going through LogCustomEvent also makes this event the new last event.

@@ -41,6 +41,14 @@ public class FireBaseDynamicLinkInitializer : MonoBehaviour{
 		
     }
 
+    // The handlers are static events: a destroyed initializer must leave them.
+    void OnDestroy()
+    {
+        Firebase.DynamicLinks.DynamicLinks.DynamicLinkReceived -= OnDynamicLink;
+        FirebaseMessaging.TokenReceived -= OnTokenReceived;
+        FirebaseMessaging.MessageReceived -= OnMessageReceived;
+    }
+
     void OnDynamicLink(object sender, EventArgs args) {
 
 		Debug.Log("LINK:: OnDynamic Link");

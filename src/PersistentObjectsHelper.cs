@@ -15,9 +15,9 @@ public class PersistentObjectsHelper : MonoBehaviour
 		}
 		else
 		{
-			// The duplicate is destroyed, but the code below still runs for it, so Initialize runs
-			// again for every duplicate.
+			// The duplicate is destroyed and goes no further, so Initialize runs only once.
 			Destroy(gameObject);
+			return;
 		}
 
 		DontDestroyOnLoad(gameObject);
