@@ -160,13 +160,11 @@ public class CarUnlockState : MonoBehaviour
         if (data.AreRequiredRacesWon)
         {
             secondProgress.text = InventoryManager.SportsCars.GetCarForID(carNumber).raceVictoriesRequired + "/" + InventoryManager.SportsCars.GetCarForID(carNumber).raceVictoriesRequired;
-            firstGreenTick.gameObject.SetActive(true);
             secondGreenTick.SetActive(true);
         }
         else
         {
             secondProgress.text = InventoryManager.SportsCars.GetCarForID(carNumber).racesWon + "/" + InventoryManager.SportsCars.GetCarForID(carNumber).raceVictoriesRequired;
-            firstGreyTick.gameObject.SetActive(true);
             secondGreyTick.SetActive(true);
         }
 

@@ -34,7 +34,7 @@ public class GarageDisplayCars : MonoBehaviour
             oldTyreReference.GetComponent<Renderer>().sharedMaterial = originalMaterial;
             // This edits the shared material asset, so every renderer that uses it is affected. In
             // the Editor, the change also stays in the asset.
-            originalMaterial.SetColor("EmissionColor", Color.black);
+            originalMaterial.SetColor("_EmissionColor", Color.black);
         }
         else
         {
@@ -51,7 +51,7 @@ public class GarageDisplayCars : MonoBehaviour
     {
         bodyReference.GetComponent<Renderer>().sharedMaterial = originalMaterial;
         oldTyreReference.GetComponent<Renderer>().sharedMaterial = originalMaterial;
-        originalMaterial.SetColor("EmissionColor", Color.black);
+        originalMaterial.SetColor("_EmissionColor", Color.black);
 
         if(GameController.instance)
         {

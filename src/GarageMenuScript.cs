@@ -362,6 +362,8 @@ public class GarageMenuScript : BaseMenu
 
                     repairAndUpgradeButton.gameObject.SetActive(false);
                     repairingText.gameObject.SetActive(false);
+                    repairSmallText.gameObject.SetActive(false);
+                    remainingTimeInRepairText.gameObject.SetActive(false);
 
                     upgradeText.gameObject.SetActive(true);
                     yellowLine.SetActive(true);
@@ -373,6 +375,8 @@ public class GarageMenuScript : BaseMenu
                     upgradeText.gameObject.SetActive(false);
                     yellowLine.SetActive(false);
                     repairingText.gameObject.SetActive(false);
+                    repairSmallText.gameObject.SetActive(false);
+                    remainingTimeInRepairText.gameObject.SetActive(false);
 
                     canShowExpediteButton = false;
 
@@ -876,7 +880,8 @@ public class GarageMenuScript : BaseMenu
 
     /// <summary>
     /// While the saved cooldown end is still ahead, the expedite button is hidden. When it passes,
-    /// the button is allowed and the cooldown flag is cleared, so this branch then stops running.
+    /// the button is allowed if the shown car is under repair and the cooldown flag is cleared, so
+    /// this branch then stops running.
     /// </summary>
     public void CheckAdCoolDownTimer()
     {
@@ -891,7 +896,7 @@ public class GarageMenuScript : BaseMenu
                 }
                 else
                 {
-                    canShowExpediteButton = true;
+                    canShowExpediteButton = carsDataList[carIncrementer].CarData.isRepairInProgress;
                     GameController.instance.profile.SetRepairTimerEnable(false);
                 }
             }
@@ -902,15 +907,15 @@ public class GarageMenuScript : BaseMenu
     #region Information To Ad Controller
 
     /// <summary>
-    /// Hides the expedite offer whatever the outcome. Only a finished video takes 30 minutes off
-    /// the shown car's repair and moves its notification to the new end time.
+    /// Hides the expedite offer and the waiting overlay whatever the outcome. Only a finished video
+    /// takes 30 minutes off the shown car's repair and moves its notification to the new end time.
     /// </summary>
     public void OnRewardeVideoClosedCallHandler(bool videoFinshed)
     {
         canShowExpediteButton = false;
+        AdWaitingOverlay.SetActive(false);
         if (videoFinshed)
         {
-            AdWaitingOverlay.SetActive(false);
             repairTimeAnimator.SetTrigger("TimeExpedite");
             InventoryManager.SportsCars.ExpediteRepair(carsDataList[carIncrementer].CarData.uid, TimeSpan.FromHours(0.5));
             ScheduleNotificationForCarRepair(InventoryManager.SportsCars.GetCarForID(carsDataList[carIncrementer].CarData.uid).repairEndTime);

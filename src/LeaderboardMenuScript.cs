@@ -133,14 +133,14 @@ public class LeaderboardMenuScript : BaseMenu
      void GameCenterManager_RetrieveScoresFailedEvent(string obj)
     {
         FetchingScoresOverlay.GetComponentInChildren<TextMeshProUGUI>().SetText("Failed to retrieve..");
-        FetchingScoresOverlay.gameObject.SetActive(false);
+        FetchingScoresOverlay.gameObject.SetActive(true);
         Debug.Log("DEBUG::" + obj);
     }
 
     private void GPGManager_LoadScoresFailedEvent(string arg1, string arg2)
     {
         FetchingScoresOverlay.GetComponentInChildren<TextMeshProUGUI>().SetText("Failed to retrieve..");
-        FetchingScoresOverlay.gameObject.SetActive(false);
+        FetchingScoresOverlay.gameObject.SetActive(true);
         Debug.Log("DEBUG::" + arg1 + arg2);
     }
 

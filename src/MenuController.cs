@@ -183,8 +183,8 @@ public class MenuController : MonoBehaviour {
 
     
     public void HideMysteryBox() {
-        hudBar.SetActive(false);
-        camera.SetActive(false);
+        hudBar.SetActive(true);
+        camera.SetActive(true);
     }
 
     public void CheckIfShowRatingsPopup() {

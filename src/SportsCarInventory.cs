@@ -79,7 +79,7 @@ public class SportsCarInventory
         GameStateManager.CurrentState.SportsCars = this;
         GameStateManager.SaveCurrentState();
 
-        return null;
+        return carData;
     }
 
     public SportsCarData CompleteRepair(int givenCarID)

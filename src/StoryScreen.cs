@@ -119,6 +119,8 @@ public class StoryScreen : MonoBehaviour {
             // Skipping a page reveals all of its remaining panels at once.
             EnableAllOnCurrentPage ();
             panelIndex = 0;
+            panelCurrentTime = 0f;
+            colorLerp = 0f;
             currentPage++;
             storyState = 10;
         } else if (storyState == 10) {

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using AppodealAds.Unity.Api;
+using AppodealAds.Unity.Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -23,6 +24,22 @@ public class GarageGearShopTests : GameTest
 	}
 
 	static DateTime RepairNotice() => LocalNotifications.scheduled[LocalNotificationManager.instance.REPAIR_NOTIF_ID].when;
+
+	// The clock passes the 30-minute ad cooldown that the garage saved when the video was asked for.
+	static void AdCooldownEnds() => PlayerPrefs.SetString("RepairTimerEndValue", DateTime.Now.ToString());
+
+	// The device's side of a rewarded video closed before its end: shown and closed, never finished.
+	class SkippedVideo : IRewardedVideoAdListener
+	{
+		readonly IRewardedVideoAdListener game;
+		public SkippedVideo(IRewardedVideoAdListener game) => this.game = game;
+		public void onRewardedVideoShown() => game.onRewardedVideoShown();
+		public void onRewardedVideoClosed(bool finished) => game.onRewardedVideoClosed(false);
+		public void onRewardedVideoFinished(double amount, string name) { }
+		public void onRewardedVideoLoaded(bool precache) { }
+		public void onRewardedVideoFailedToLoad() { }
+		public void onRewardedVideoExpired() { }
+	}
 
 	[Fact]
 	public void GarageBrowsesRepairsExpeditesAndUpgradesCars()
@@ -52,14 +69,31 @@ public class GarageGearShopTests : GameTest
 		Assert.StartsWith("00:14:", Text(garage, "remainingTimeInRepairText"));
 		Assert.True(comet.repairEndTime == RepairNotice() && Shown(garage, "expediteAdButton"));
 
-		// A rewarded video takes 30 minutes off: the repair is done at the next tick.
+		// A video closed before its end: the waiting overlay goes, the repair keeps its end time,
+		// and the offer waits out the ad cooldown.
 		GameController.instance.profile.SetHasSeenFirstAd(1);
 		Appodeal.rewardedVideoLoaded = true;
 		DateTime end = comet.repairEndTime;
 		Assert.False(Shown(garage, "adNotAvailablePopup") || Shown(garage, "AdWaitingOverlay"));
+		Appodeal.setRewardedVideoCallbacks(new SkippedVideo(Find<AdPluginManager>()));
+		garage.WatchAdButtonCallBack();
+		Engine.Run(1.5f);
+		Assert.Equal((false, end, false), (Shown(garage, "AdWaitingOverlay"), comet.repairEndTime, Shown(garage, "expediteAdButton")));
+		AdCooldownEnds();
+		Engine.Step();
+		Assert.True(Shown(garage, "expediteAdButton"));
+
+		// A rewarded video takes 30 minutes off: the repair is done at the next tick and its labels go.
+		Appodeal.setRewardedVideoCallbacks(Find<AdPluginManager>());
+		Appodeal.rewardedVideoLoaded = true;
 		garage.WatchAdButtonCallBack();
 		Engine.Run(2.5f);
 		Assert.Equal((end.AddMinutes(-30), SportsCarStatus.Repaired, false, "5"), (RepairNotice(), comet.status, Shown(garage, "expediteAdButton"), Text(garage, "speedAmountText")));
+		Assert.False(Shown(garage, "repairSmallText") || Shown(garage, "remainingTimeInRepairText"));
+		// The ad cooldown over, no offer for a car with no repair running.
+		AdCooldownEnds();
+		Engine.Step();
+		Assert.False(Shown(garage, "expediteAdButton"));
 
 		// Upgrades charge car parts (5 each), raise the level and the score multiplier.
 		InventoryManager.Currencies.Add(new Cost(6, CurrencyType.CarParts));
@@ -100,6 +134,15 @@ public class GarageGearShopTests : GameTest
 		garage.NextButtonCallBack();
 		Assert.Equal(("To unlock this car:", "Upgrade Viper", "0/3", "Win 1 races with Viper", "0/1"), (Text(unlock, "carUnlockHeading"),
 			Text(unlock, "firstCriteria"), Text(unlock, "firstProgress"), Text(unlock, "secondCriteria"), Text(unlock, "secondProgress")));
+		// Viper upgraded in full with its race not yet won: the upgrade row's tick is green, the race row's grey.
+		garage.NotEnoughCurrencyOkCallback();
+		garage.PreviousButtonCallBack();
+		InventoryManager.Currencies.Add(new Cost(21, CurrencyType.CarParts));
+		garage.SpeedButtonCallBack();
+		garage.ArmourButtonCallBack();
+		garage.TyresButtonCallBack();
+		garage.NextButtonCallBack();
+		Assert.Equal(("3/3", true, false, false, true), (Text(unlock, "firstProgress"), Shown(unlock, "firstGreenTick"), Shown(unlock, "firstGreyTick"), Shown(unlock, "secondGreenTick"), Shown(unlock, "secondGreyTick")));
 		viper.speedLevel = viper.healthLevel = viper.tyreHealthLevel = viper.racesWon = 1;
 		garage.PreviousButtonCallBack();
 		Assert.Equal("Next car available in-game!", Text(unlock, "carUnlockHeading"));

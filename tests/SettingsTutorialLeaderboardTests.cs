@@ -228,7 +228,7 @@ public class SettingsTutorialLeaderboardTests : GameTest
 		main.LeaderboardButttonCallback();
 		Assert.True(board.gameObject.activeSelf);
 		Assert.Equal("Failed to retrieve..", Text(fetching.transform, "Text"));
-		Assert.False(fetching.activeSelf);
+		Assert.True(fetching.activeSelf);
 		Assert.Equal(0, ((GameObject)Get(board, "scrollViewContent")).transform.childCount);
 
 		main.PlayButttonCallback();
