@@ -68,6 +68,10 @@ public class GarageGearShopTests : GameTest
 		Assert.True(comet.isRepairInProgress);
 		Assert.StartsWith("00:14:", Text(garage, "remainingTimeInRepairText"));
 		Assert.True(comet.repairEndTime == RepairNotice() && Shown(garage, "expediteAdButton"));
+		// The locked car beside it shows no repair labels.
+		garage.NextButtonCallBack();
+		Assert.False(Shown(garage, "repairSmallText") || Shown(garage, "remainingTimeInRepairText"));
+		garage.PreviousButtonCallBack();
 
 		// A video closed before its end: the waiting overlay goes, the repair keeps its end time,
 		// and the offer waits out the ad cooldown.
