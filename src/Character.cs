@@ -85,15 +85,15 @@ public class Character : MonoBehaviour {
                     currentCharacter.localPosition = Vector3.zero;
                     currentCharacter.localRotation = Quaternion.identity;
                     characterAnimation.SetAnimator(currentCharacter.GetComponent<Animator>());
-                    if(GameplayManager.instance.startedFromMenu){
+                    if(GameplayManager.instance.startedFromMenu && currentCharacter.GetComponent<DisplayCharacterController>() != null){
                         currentCharacter.GetComponent<DisplayCharacterController>().UpdateCharacterForMainMenu();
                     }
                     break;
                 }
             }
-            // Stats and analytics are recorded only for menu starts whose skin has a
-            // DisplayCharacterController.
-            if (GameplayManager.instance.GetStartedFromMenu())
+            // Stats and analytics are recorded only for menu starts with a matching skin that has
+            // a DisplayCharacterController.
+            if (GameplayManager.instance.GetStartedFromMenu() && currentCharacter != null)
             {
                 DisplayCharacterController displayCharacter = currentCharacter.GetComponent<DisplayCharacterController>();
                 if (null != displayCharacter)

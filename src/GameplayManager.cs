@@ -974,7 +974,7 @@ public class GameplayManager : MonoBehaviour
 		// When the aggregate reaches zero during a run, this switches to the single-run chase
 		// once. The sports car is set to spawn singleRunTotalDistance ahead, and the game pauses
 		// to show the popup.
-		if (!racingMode && aggregateDistanceLeft <= 0 && !isNextSportsCarAvailableToCaptureInGame)
+		if (!racingMode && isNextSportsCarAvailableToCapture && aggregateDistanceLeft <= 0 && !isNextSportsCarAvailableToCaptureInGame)
 		{
 			isNextSportsCarAvailableToCaptureInGame = true;
 			singleRunTotalDistance = GetSingleRunTotalDistance();

@@ -114,9 +114,9 @@ public class HUDScript : MonoBehaviour
             cashfinalAmount = InventoryManager.Currencies.GetBalance(CurrencyType.Standard);
             cashCostTochange = obj;
             cashHudPosition.gameObject.GetComponent<Animator>().SetTrigger("ShowFlicking");
-            // The reward effect is spawned only for gains; spending still counts down and
-            // flickers, but without the effect.
-            if (obj.Amount >= 0)
+            // The reward effect is spawned only for gains and where a GameController gives its
+            // position; spending still counts down and flickers, but without the effect.
+            if (obj.Amount >= 0 && GameController.instance)
             {
                 RunCashAddAnim();
             }
@@ -254,6 +254,9 @@ public class HUDScript : MonoBehaviour
         canLerpGear = false;
         canLerpCash = false;
         canLerpCoins = false;
+        cashlerp = 0f;
+        coinlerp = 0f;
+        gearlerp = 0f;
         if (GameController.instance)
         {
             premiumCurrencyHUDText.text = string.Empty + string.Format("{0:n0}", InventoryManager.Currencies.GetBalance(CurrencyType.Premium));

@@ -292,7 +292,8 @@ public class InGameTutorial : MonoBehaviour {
     /// <summary>
     /// Ramps timeScale to the target over 0.5 real seconds and holds it 1 s. Unless the state moved
     /// on, the target was 1.0, or the state is WaitForMountableVehicle, it then decays toward 0.001
-    /// over about 2 s. From 1.0 to 0.2, halfway gives 0.6.
+    /// over about 2 s. From 1.0 to 0.2, halfway gives 0.6. A pause ends it, and ResumeFromPause
+    /// sets the state's timescale.
     /// </summary>
     System.Collections.IEnumerator ChangeTimeScale(float finalTimeScale) {
 
@@ -305,6 +306,8 @@ public class InGameTutorial : MonoBehaviour {
         while (true)   {
 
             yield return new WaitForEndOfFrame();
+            if (GameplayManager.instance.gamePaused)
+                yield break;
             Time.timeScale = Mathf.Lerp(startingTimeScale, finalTimeScale, lerpValue);
             lerpValue += Time.unscaledDeltaTime * 2.0f;
             if (lerpValue >= 1.0f)
@@ -330,6 +333,8 @@ public class InGameTutorial : MonoBehaviour {
 
                 else {
                     yield return new WaitForEndOfFrame();
+                    if (GameplayManager.instance.gamePaused)
+                        yield break;
                     // Lerp clamps t, so after about 2 s this holds at 0.001 until the state
                     // changes.
                     Time.timeScale = Mathf.Lerp(startingTimeScale, 0.001f, lerpValue);

@@ -337,7 +337,7 @@ public class IngameMenuController : MonoBehaviour
 
     /// <summary>
     /// Starts from the full result layout and hides everything that does not match the given
-    /// position. Positions 1 and 2 keep their own text and icon and set the reward text, while
+    /// position. Positions 1 and 2 keep their own text and icon and show the reward pair, while
     /// position 3 and below show only the generic line. A position of 0 or less hides nothing
     /// except the reward pair.
     /// </summary>
@@ -347,10 +347,9 @@ public class IngameMenuController : MonoBehaviour
         SetHUDGroup(true);
         raceResultScreen.SetActive(true);
 
-        // The reward pair is hidden first for every position. The first- and second-place branches
-        // write the reward text but do not turn it back on.
-        raceResultScreen.transform.Find("ContainerGroup/RewardText").gameObject.SetActive(false);
-        raceResultScreen.transform.Find("ContainerGroup/RewardIcon").gameObject.SetActive(false);
+        // The reward pair shows for first and second place only; their branches write its text.
+        raceResultScreen.transform.Find("ContainerGroup/RewardText").gameObject.SetActive(position == 1 || position == 2);
+        raceResultScreen.transform.Find("ContainerGroup/RewardIcon").gameObject.SetActive(position == 1 || position == 2);
 
         if(position == 1)
         {

@@ -15,9 +15,9 @@ public class InputController : MonoBehaviour
         this.inputState = InputState.WaitBeforeInput;
         this.startingMousePosition = Vector3.zero;
         this.inchesFactor = 1;
-        this.dpi = Screen.dpi;
+        this.dpi = Screen.dpi > 0 ? Screen.dpi : this.dpi;
         // Converts pixels to inches. For example, a screen with a dpi of 326 gives a factor of
-        // about 0.00307. If Screen.dpi reports 0, the factor becomes infinity.
+        // about 0.00307. If Screen.dpi reports 0 (unknown), the default dpi is kept.
         this.inchesFactor = 1 / this.dpi;
         // A race has no jumping between cars, so releasing the drag only re-centres the steering.
         if( GameplayManager.instance.GetRacingMode())

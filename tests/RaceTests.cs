@@ -65,6 +65,7 @@ public class RaceTests : GameTest
 		Assert.True(result.gameObject.activeSelf && result.Find("ContainerGroup/FirstPositionText").gameObject.activeSelf);
 		Assert.False(result.Find("ContainerGroup/LastPositionText").gameObject.activeSelf);
 		Assert.Equal("10", result.Find("ContainerGroup/RewardText").GetComponent<TextMeshProUGUI>().text);
+		Assert.True(result.Find("ContainerGroup/RewardText").gameObject.activeSelf && result.Find("ContainerGroup/RewardIcon").gameObject.activeSelf);
 		Assert.Equal(1, ProgressManager.Stats.TotalRacesEnded);
 		Assert.Equal(1, InventoryManager.SportsCars.GetCarForID(0).racesWon);
 		Assert.Equal(4, Get(Find<MysteryBoxScript>(), "currentMysteryBox"));

@@ -269,6 +269,16 @@ public class RunTests : GameTest
 		Restart();
 		Assert.Equal(SportsCarStatus.Unlocked, InventoryManager.SportsCars.GetCarForID(1).status);
 		Assert.Equal(1, InventoryManager.SportsCars.LastUnlockedSportsCarID);
+
+		// With every car captured there is none to chase: the run goes on unpaused, with no popup.
+		for (int i = 2; i < 12; i++)
+		{
+			InventoryManager.SportsCars.UnlockCar(i);
+		}
+		Play();
+		Engine.Run(3f);
+		Assert.False(Run.gamePaused || Screen("messagePopup").activeSelf || ((Transform)Get(Menus, "distanceBarGroup")).gameObject.activeSelf);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]

@@ -130,6 +130,12 @@ public class SettingsTutorialLeaderboardTests : GameTest
 		Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
 		Assert.True(GameplayManager.instance.GetTutorialMode());
 		Assert.Equal("Touch & Hold", Text(Find<InGameTutorial>(), "Text"));
+		// Paused while the slow motion ramps, time keeps its normal rate until the run resumes.
+		GameplayManager.instance.PauseButton();
+		Engine.Run(1.5f);
+		Assert.Equal(1f, Time.timeScale);
+		GameplayManager.instance.Resume();
+		Assert.Equal(0.001f, Time.timeScale);
 		Assert.Empty(Engine.Errors);
 	}
 
