@@ -95,6 +95,7 @@ public class CameraShake : MonoBehaviour {
 	public void StartTransition(){
 		// Each transition starts with lerpSpeed 0 and ramps it toward 1, giving an ease-in.
 		lerpSpeed = 0;
+		transitionWaitTime = 0;
 		transitionState = 1;
 	}
 	public void EndTransition(){

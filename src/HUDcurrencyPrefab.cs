@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Flying reward icon. It moves toward target at 1500 units per second and destroys itself once a
-/// frame no longer moves it.
+/// Flying reward icon. It moves toward target at 1500 units per second and destroys itself once it
+/// is there.
 /// </summary>
 public class HUDcurrencyPrefab : MonoBehaviour {
 
@@ -18,9 +18,10 @@ public class HUDcurrencyPrefab : MonoBehaviour {
 
 		transform.position = Vector3.MoveTowards (transform.position, target, 1500*Time.deltaTime);
 		
-		// MoveTowards stops exactly on target, so equal positions mean it has arrived. A target
-		// equal to the start destroys the icon on its first frame.
-		if(currentpos == transform.position)
+		// MoveTowards stops exactly on target, so it has arrived once it is there; a paused frame
+		// (no time) leaves it where it was. A target equal to the start destroys the icon on its
+		// first frame.
+		if(target == transform.position)
 		{
 			
 			Destroy(this.gameObject);

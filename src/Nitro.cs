@@ -16,10 +16,10 @@ public class Nitro : MonoBehaviour {
 
         // The default collector is the EndPoint under the player's grandparent. Without a parent
         // the collector list stays null until racing mode sets it.
+        this.myVisualTransform = transform.Find("Collector");
         if (GameplayManager.playerTransform.parent) {
             this.collectorTransforms = new Transform[1];
             this.collectorTransforms[0] = GameplayManager.playerTransform.parent.parent.Find("EndPoint");
-            this.myVisualTransform = transform.Find("Collector");
         }
 
         // In racing mode the manager's list replaces the single EndPoint, so any of several

@@ -523,9 +523,9 @@ public class Vehicle : MonoBehaviour {
 				wantedRotationValue = 180f;
 			}
 			rotationYToSet = Mathf.Lerp(rotationYToSet, wantedRotationValue, Time.deltaTime * handling * n);
-			// Clamp to ±40 means the 180 target of opposite-lane cars is never reached here; their
-			// yaw is set directly in SetBackwardVehicle.
-			rotationYToSet = Mathf.Clamp(rotationYToSet, -40f, 40f);
+			// The clamp keeps the yaw within 40 of the target, so opposite-lane cars keep facing
+			// backwards (180) as SetBackwardVehicle set them.
+			rotationYToSet = Mathf.Clamp(rotationYToSet, wantedRotationValue - 40f, wantedRotationValue + 40f);
 			transform.localEulerAngles = new Vector3(0f, rotationYToSet, 0f);
 			Vector2 roadMinMax = GameplayManager.vehicleManager.GetRoadMinMax();
 			xPos = Mathf.Clamp(xPos, roadMinMax[0], roadMinMax[1]);
@@ -1017,12 +1017,12 @@ public class Vehicle : MonoBehaviour {
 			}
 		}
 		else if (mountedState != MountedState.Mounted) {
-			if (transform.position.x < objectInFront.position.x && currentLane >= 0f) {
+			if (transform.position.x < objectInFront.position.x && currentLane > 0f) {
 				switchAngle = 15f;
 				SwitchToLane(GetSwitchLane(currentLane, -1));
 				forceSwitching = true;
 			}
-			else if (currentLane <= GameplayManager.vehicleManager.GetNumLanes() - 1f) {
+			else if (currentLane < GameplayManager.vehicleManager.GetNumLanes() - 1f) {
 				switchAngle = 15f;
 				SwitchToLane(GetSwitchLane(currentLane, 1));
 				forceSwitching = true;

@@ -143,7 +143,8 @@ public class VehicleManager : MonoBehaviour
             difficulty = Mathf.Lerp(0.6f, 0.9f, GameplayManager.instance.GetDifficulty());
         }
 
-        // Racing mode overrides every level to the sparsest traffic.
+        // Racing mode overrides every level to 0, no traffic rows: a race holds only the player's
+        // car (the first vehicle, from InstantiateVehicle's racing branch) and the four rivals.
         if (GameplayManager.instance.GetRacingMode())
         {
             difficulty = 0.0f;
