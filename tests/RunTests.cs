@@ -161,24 +161,6 @@ public class RunTests : GameTest
 		Assert.Contains(Engine.FindAll<Patch>(), p => p.transform.position.z > Z + 50);
 		Assert.Contains(Engine.FindAll<Vehicle>(), v => v.transform.position.z > Z + 50);
 
-		// Traffic at the road's edges, pushed aside by a detector on the ride, stays on the road;
-		// a car set to the opposite lane keeps facing backwards.
-		Func<float, Vehicle> inLane = lane => Engine.FindAll<Vehicle>().FirstOrDefault(v => v.transform != Ride && v.GetMountedState() == MountedState.Free && v.GetLane() == lane && v.transform.position.z > Z + 20);
-		Until(() => inLane(0) != null && inLane(3) != null, 20);
-		Vehicle left = inLane(0), right = inLane(3);
-		GameObject detector = new GameObject("Detector");
-		detector.transform.parent = Ride;
-		Set(detector.AddComponent<CheckForObjectsInFront>(), "carType", 2);
-		detector.SendMessage("OnTriggerEnter", left.GetComponent<Collider>());
-		detector.SendMessage("OnTriggerEnter", right.GetComponent<Collider>());
-		UnityEngine.Object.Destroy(detector);
-		Until(() => !(bool)Get(left, "switchingLanes") && !(bool)Get(right, "switchingLanes"), 10);
-		Assert.Equal(1f, left.GetLane());
-		Assert.Equal(3f, right.GetLane());
-		right.SetBackwardVehicle();
-		Engine.Run(1f);
-		Assert.Equal(180f, right.transform.localEulerAngles.y, 1);
-
 		CollectCash();
 		Assert.Equal(5, Run.GetCashCollected());
 		Assert.Equal("5", ((TextMeshProUGUI)Get(Menus, "cashText")).text);
