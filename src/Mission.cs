@@ -232,7 +232,7 @@ public class Mission : IParsedObject
 			if(reference.Data.Type == MissionEventDataType.Unspecified)
 				return true;
             
-            if(reference.Data.Type == givenEvent.Data.Type)
+            if(givenEvent.Data != null && reference.Data.Type == givenEvent.Data.Type)
             {
 				var dataMatched = false;
                 // A reference without an ID accepts any ID of the matching data type. With an ID,

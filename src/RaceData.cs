@@ -42,11 +42,10 @@ public class RaceData : IParsedObject
 		this.location = givenData.location;
 		this.opponentsNames = new List<string>( givenData.opponentsNames );
 		this.scheduleType = givenData.scheduleType;
-		this.validMonths = new List<int>( givenData.validMonths );
-		this.validDaysOfWeek = new List<int>( givenData.validDaysOfWeek );
-		// Any list that is null in givenData throws here, because List copying does not accept
-		// null.
-		this.validHours = new List<int>( givenData.validHours );
+		// A null list stays null, since null means no restriction.
+		this.validMonths = givenData.validMonths == null ? null : new List<int>( givenData.validMonths );
+		this.validDaysOfWeek = givenData.validDaysOfWeek == null ? null : new List<int>( givenData.validDaysOfWeek );
+		this.validHours = givenData.validHours == null ? null : new List<int>( givenData.validHours );
 
 	}
 

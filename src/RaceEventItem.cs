@@ -63,8 +63,8 @@ public class RaceEventItem
 		// hard coded values from races database
 		if ( this.properties.requiredCarID >= 0 )
 		{
-			// Negative IDs such as -1 or -3 leave carIDPerRace at 0 here. It is only resolved by
-			// ResetCarIDToUse when the event unlocks or a race ends.
+			// Negative IDs such as -1 or -3 leave carIDPerRace at 0 here. It is resolved by
+			// ResetCarIDToUse when the event unlocks, a race ends or a save lacking it is loaded.
 			carIDPerRace = this.properties.requiredCarID;
 		}
 	}
@@ -258,11 +258,11 @@ public class RaceEventItem
 				lastShowDayOfWeek = 7;
 			}
 
-			// if we last show on sunday, then next show is after one day = (1 + (7 - 7))
-			// if we last show on monday, then next show is after 7 days = (1 + (7 - 1))
+			// if we last show on sunday, then next show is one day after its start = (1 + (7 - 7))
+			// if we last show on monday, then next show is 7 days after its start = (1 + (7 - 1))
 			int daysToNextShow = 1 + ( 7 - lastShowDayOfWeek );
 
-			if ( AbsoluteTimeDifferenceInDays( givenTime, lastAttemptTimestamp ) > daysToNextShow )
+			if ( AbsoluteTimeDifferenceInDays( givenTime, lastAttemptTimestamp.Date ) > daysToNextShow )
 			{
 				attemptsCount = 0;
 			}
@@ -358,9 +358,9 @@ public class RaceEventItem
 			result = cooldownCompletionTime - givenTime;
 		}
 
-		// When the cooldown ends outside the allowed months, days or hours, the wait for the next
-		// valid slot is added on top.
-		if ( IsTimeValid( givenTime + result ) == false )
+		// When the cooldown ends outside the allowed months, days or hours, or is over with the
+		// attempts used up, the wait for the next valid slot is added on top.
+		if ( IsTimeValid( givenTime + result ) == false || ( result == System.TimeSpan.Zero && IsAttemptsConditionMet( givenTime ) == false ) )
 		{
 			System.TimeSpan remainingTimeForValidSlot = GetTimeRemainingForValidSlot( givenTime + result );
 			result += remainingTimeForValidSlot;
@@ -385,13 +385,13 @@ public class RaceEventItem
 				// first find how long till this hour is over.
 				System.TimeSpan timeTillHourCompletes = System.TimeSpan.FromMinutes( 60d ) - new System.TimeSpan( 0, givenTime.Minute, givenTime.Second );
 				int nextValidHourDeltaTime = 0;
-				if ( properties.validHours.Count > 0 )
+				if ( properties.validHours != null && properties.validHours.Count > 0 )
 				{
 					int minDeltaHour = 24;
 
 					for ( int i = 0; i < properties.validHours.Count; i++ )
 					{
-						int deltaTime = properties.validHours[i] - givenTime.Hour;
+						int deltaTime = properties.validHours[i] - ( givenTime.Hour + 1 );
 						if ( deltaTime < 0 )
 						{
 							// add a day in hours
@@ -406,9 +406,8 @@ public class RaceEventItem
 				}
 				else
 				{
-					// With no hour list the wait runs to midnight: at 17:xx it adds 7 hours on top
-					// of the rest of the hour.
-					nextValidHourDeltaTime = 24 - givenTime.Hour;
+					// With no hour list every hour is valid, so the wait ends with this hour.
+					nextValidHourDeltaTime = 0;
 				}
 
 				System.TimeSpan remainingTimeTillNextLimit = timeTillHourCompletes + System.TimeSpan.FromHours( nextValidHourDeltaTime );
@@ -477,8 +476,8 @@ public class RaceEventItem
 		}
 
 		int monthDeltaTime = 0;
-		// The schedule lists are used without null checks here, unlike in IsTimeValid.
-		if ( properties.validMonths.Count > 0 )
+		// A null list counts as empty here, as in IsTimeValid.
+		if ( properties.validMonths != null && properties.validMonths.Count > 0 )
 		{
 			int deltaMonth = 12;
 
@@ -499,7 +498,7 @@ public class RaceEventItem
 		}
 
 		int dayDeltaTime = 0;
-		if ( properties.validDaysOfWeek.Count > 0 )
+		if ( properties.validDaysOfWeek != null && properties.validDaysOfWeek.Count > 0 )
 		{
 			int deltaDay = 7;
 
@@ -519,7 +518,7 @@ public class RaceEventItem
 		}
 
 		int hourDeltaTime = 0;
-		if ( properties.validHours.Count > 0 )
+		if ( properties.validHours != null && properties.validHours.Count > 0 )
 		{
 			int deltaHour = 24;
 

@@ -28,10 +28,16 @@ public class RacesManager
 	{
 		allEvents = givenEventsList;
 
-		// override data with static variables
+		// override data with static variables; races the saved list lacks start fresh
 		List<RaceData> eventsData = GameItemsCatalogue.RaceEventsData;
 		for ( int i = 0; i < eventsData.Count; i++ )
 		{
+			if ( i >= allEvents.Count )
+			{
+				allEvents.Add( new RaceEventItem() );
+				allEvents[i].Initialize( eventsData[i] );
+				allEvents[i].ResetCarIDToUse();
+			}
 			allEvents[i].SetProperties( eventsData[i] );
 		}
 	}

@@ -155,14 +155,24 @@ public class RaceTests : GameTest
 
 		// Five attempts a slot: hourly (12) till the next hour, daily (13) till the next day,
 		// weekly (14) till the week is out.
+		// Past its cooldown with the attempts used up, each waits for its next slot: the hour's
+		// end or the next hour allowed, midnight, Monday.
 		Used(races[12], wednesday.AddMinutes(-25), 5);
+		Assert.Equal(new TimeSpan(0, 29, 45), races[12].GetTimeRemainingForUnlock(wednesday));
+		races[12].ValidHours.AddRange(new[] { 10, 13 });
+		Assert.Equal(new TimeSpan(2, 29, 45), races[12].GetTimeRemainingForUnlock(wednesday));
+		races[12].ValidHours.Clear();
 		Assert.False(races[12].IsUnlockConditionMet(wednesday.AddMinutes(15)));
 		Assert.True(races[12].IsUnlockConditionMet(wednesday.AddMinutes(31)));
 		Used(races[13], wednesday, 5);
+		Assert.Equal(new TimeSpan(13, 29, 45), races[13].GetTimeRemainingForUnlock(wednesday));
 		Assert.False(races[13].IsUnlockConditionMet(wednesday.Date.AddHours(23)));
 		Assert.True(races[13].IsUnlockConditionMet(wednesday.Date.AddHours(24.5)));
 		Used(races[14], wednesday, 5);
+		Assert.Equal(new TimeSpan(4, 13, 29, 45), races[14].GetTimeRemainingForUnlock(wednesday));
 		Assert.False(races[14].IsUnlockConditionMet(wednesday.AddDays(4)));
+		Assert.True(races[14].IsUnlockConditionMet(wednesday.Date.AddDays(5).AddHours(1)));
+		Used(races[14], wednesday, 5);
 		Assert.True(races[14].IsUnlockConditionMet(wednesday.AddDays(6)));
 
 		// Weekend Rally (15) runs on days 6 and 7, Saturday and Sunday; on a Wednesday it counts
@@ -175,6 +185,22 @@ public class RaceTests : GameTest
 		Assert.True(races[15].IsUnlocked);
 		Assert.True(races[15].IsUnlockConditionMet(wednesday.AddDays(4)));
 		Assert.False(races[15].IsUnlockConditionMet(wednesday.AddDays(5)));
+
+		// A save from a build with fewer races loads, the races it lacks starting open with the
+		// last repaired car or its neighbour.
+		InventoryManager.SportsCars.UnlockCar(5);
+		InventoryManager.SportsCars.CompleteRepair(5);
+		races.RemoveRange(12, 6);
+		GameStateManager.SaveCurrentState();
+		Restart();
+		Assert.Empty(Engine.Errors);
+		races = ProgressManager.RacesManager.AllEvents;
+		Assert.Equal(18, races.Count);
+		Assert.Equal("Desert Challenge", races[17].Name);
+		Assert.True(races[17].IsUnlocked);
+		Assert.InRange(races[17].RequiredCarIDToUse, 4, 6);
+		Assert.Equal(5, races[12].RequiredCarIDToUse);
+		Assert.False(races[0].IsUnlocked);
 	}
 
 	[Fact]
