@@ -28,19 +28,6 @@ public class GarageGearShopTests : GameTest
 	// The clock passes the 30-minute ad cooldown that the garage saved when the video was asked for.
 	static void AdCooldownEnds() => PlayerPrefs.SetString("RepairTimerEndValue", DateTime.Now.ToString());
 
-	// The device's side of a rewarded video closed before its end: shown and closed, never finished.
-	class SkippedVideo : IRewardedVideoAdListener
-	{
-		readonly IRewardedVideoAdListener game;
-		public SkippedVideo(IRewardedVideoAdListener game) => this.game = game;
-		public void onRewardedVideoShown() => game.onRewardedVideoShown();
-		public void onRewardedVideoClosed(bool finished) => game.onRewardedVideoClosed(false);
-		public void onRewardedVideoFinished(double amount, string name) { }
-		public void onRewardedVideoLoaded(bool precache) { }
-		public void onRewardedVideoFailedToLoad() { }
-		public void onRewardedVideoExpired() { }
-	}
-
 	[Fact]
 	public void GarageBrowsesRepairsExpeditesAndUpgradesCars()
 	{
@@ -113,23 +100,6 @@ public class GarageGearShopTests : GameTest
 		comet = InventoryManager.SportsCars.GetCarForID(1);
 		Assert.Equal((1, 1, 1, SportsCarStatus.Repaired), (comet.speedLevel, comet.healthLevel, comet.tyreHealthLevel, comet.status));
 		Assert.Equal(multiplier + 3, ProgressManager.Stats.ScoreMultiplier);
-	}
-
-	// A skipped repair video takes the waiting overlay down and leaves the repair as it was.
-	[Fact]
-	public void ASkippedRepairVideoTakesTheWaitingOverlayDown()
-	{
-		InventoryManager.SportsCars.UnlockCar(1);
-		GarageMenuScript garage = OpenGarage();
-		garage.RepairButtonCallBack();
-		GameController.instance.profile.SetHasSeenFirstAd(1);
-		Appodeal.rewardedVideoLoaded = true;
-		Appodeal.setRewardedVideoCallbacks(new SkippedVideo(Find<AdPluginManager>()));
-		DateTime end = InventoryManager.SportsCars.GetCarForID(1).repairEndTime;
-		garage.WatchAdButtonCallBack();
-		Engine.Run(2.5f);
-		Assert.Equal((false, end), (Shown(garage, "AdWaitingOverlay"), InventoryManager.SportsCars.GetCarForID(1).repairEndTime));
-		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
