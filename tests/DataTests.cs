@@ -56,9 +56,10 @@ public class DataTests : GameTest
 	}
 
 	// Job 25: columns are found by their titles, so each table with its columns reversed parses to
-	// the same objects.
+	// the same objects, and so does Races without a column it does not read (IsLimitedTime, as from
+	// a build without it); point decimals read the same under a comma-decimal locale.
 	[Fact]
-	public void EachTableParsesTheSameWithItsColumnsReversed()
+	public void EachTableParsesTheSameWithItsColumnsReversedOrAnUnreadOneMissing()
 	{
 		DiskDataReader.Initialize();
 		var parsers = (List<BaseFileDataParser>)typeof(DiskDataReader).GetField("fileParsersList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -66,44 +67,29 @@ public class DataTests : GameTest
 		columns.Initialize();
 		DataFilesInfo files = new DataFilesInfo();
 		files.Initialize();
-		foreach (DataFileType type in Enum.GetValues(typeof(DataFileType)))
+		Func<DataFileType, string[,]> read = type => CSVReader.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", files.GetPath(type) + ".csv")));
+		Func<DataFileType, string[,], List<IParsedObject>> parse = (type, g) => parsers[(int)type].ParseFileData(new FileData(g, columns.GetColumnTitlesFor(type)));
+		Func<string[,], string, int> column = (g, title) => Enumerable.Range(0, g.GetLength(0)).Single(x => g[x, 0] == title);
+		// The grid without column skip (none if -1), its columns in reverse order or not.
+		Func<string[,], int, bool, string[,]> rearrange = (grid, skip, reverse) =>
 		{
-			string[,] grid = CSVReader.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", files.GetPath(type) + ".csv")));
-			int width = grid.GetLength(0) - 1, height = grid.GetLength(1);
-			string[,] reversed = new string[width + 1, height];
+			int width = grid.GetLength(0) - 1 - (skip < 0 ? 0 : 1), height = grid.GetLength(1);
+			string[,] result = new string[width + 1, height];
 			for (int x = 0; x < width; x++)
 				for (int y = 0; y < height; y++)
-					reversed[width - 1 - x, y] = grid[x, y];
-			Func<string[,], string> parse = g => JsonSerializer.Serialize(parsers[(int)type].ParseFileData(new FileData(g, columns.GetColumnTitlesFor(type))).Cast<object>(), new JsonSerializerOptions { IncludeFields = true });
-			Assert.Equal(parse(grid), parse(reversed));
+					result[reverse ? width - 1 - x : x, y] = grid[skip < 0 || x < skip ? x : x + 1, y];
+			return result;
+		};
+		foreach (DataFileType type in Enum.GetValues(typeof(DataFileType)))
+		{
+			string[,] grid = read(type);
+			Func<string[,], string> json = g => JsonSerializer.Serialize(parse(type, g).Cast<object>(), new JsonSerializerOptions { IncludeFields = true });
+			Assert.Equal(json(grid), json(rearrange(grid, -1, true)));
+			if (type == DataFileType.Races)
+				Assert.Equal(json(grid), json(rearrange(grid, column(grid, "IsLimitedTime"), false)));
 		}
-	}
 
-	// Job 25: a table from a build without a column that is not read (Races' IsLimitedTime) parses
-	// as the full one, and point decimals read the same under a comma-decimal locale.
-	[Fact]
-	public void AMissingUnreadColumnOrACommaLocaleChangesNoParsedValue()
-	{
-		DiskDataReader.Initialize();
-		var parsers = (List<BaseFileDataParser>)typeof(DiskDataReader).GetField("fileParsersList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-		CSVColumns columns = new CSVColumns();
-		columns.Initialize();
-		DataFilesInfo files = new DataFilesInfo();
-		files.Initialize();
-		Func<DataFileType, string[,]> grid = type => CSVReader.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", files.GetPath(type) + ".csv")));
-		Func<string[,], string, int> column = (g, title) => Enumerable.Range(0, g.GetLength(0)).Single(x => g[x, 0] == title);
-		Func<DataFileType, string[,], List<IParsedObject>> parse = (type, g) => parsers[(int)type].ParseFileData(new FileData(g, columns.GetColumnTitlesFor(type)));
-
-		string[,] races = grid(DataFileType.Races);
-		int dropped = column(races, "IsLimitedTime");
-		string[,] fewer = new string[races.GetLength(0) - 1, races.GetLength(1)];
-		for (int x = 0; x < fewer.GetLength(0); x++)
-			for (int y = 0; y < fewer.GetLength(1); y++)
-				fewer[x, y] = races[x < dropped ? x : x + 1, y];
-		JsonSerializerOptions fields = new JsonSerializerOptions { IncludeFields = true };
-		Assert.Equal(JsonSerializer.Serialize(parse(DataFileType.Races, races).Cast<object>(), fields), JsonSerializer.Serialize(parse(DataFileType.Races, fewer).Cast<object>(), fields));
-
-		string[,] controls = grid(DataFileType.ControlMechanics), cars = grid(DataFileType.SportsCars);
+		string[,] controls = read(DataFileType.ControlMechanics), cars = read(DataFileType.SportsCars);
 		controls[column(controls, "LassoOffset"), 1] = "2.5";
 		cars[column(cars, "Speed"), 1] = "40.5>50";
 		cars[column(cars, "Handling"), 1] = "10.5";
