@@ -443,9 +443,9 @@ public class Vehicle : MonoBehaviour {
 			return ;
 		// Only the yaw is used and y is zeroed so tilting never lifts the car off the road.
 		Quaternion verticalRotation = Quaternion.Euler(0, transform.localEulerAngles.y, 0);
-		Vector3 v1 = Vector3.forward;
-		v1 = verticalRotation * v1;
-		Vector3 desiredVelocity = distanceChange * v1;
+		Vector3 forwardDirection = Vector3.forward;
+		forwardDirection = verticalRotation * forwardDirection;
+		Vector3 desiredVelocity = distanceChange * forwardDirection;
 		desiredVelocity.y = 0f;
 		transform.position = transform.position + desiredVelocity;
 	}
@@ -480,11 +480,11 @@ public class Vehicle : MonoBehaviour {
 		HandleSpeedChange();
 		float xPos = 0f;
 		currentSpeed = Mathf.Lerp(currentSpeed, wantedSpeed, Time.deltaTime * acceleration);
-		float n = 1f;
+		float gameSpeedFactor = 1f;
 		// Only the ridden vehicle and the sports car scale with game speed; traffic keeps real
 		// time.
 		if (mountedState == MountedState.Mounted || vehicleType == VehicleType.SportsCar) {
-			n = GameplayManager.instance.GetGameSpeed();
+			gameSpeedFactor = GameplayManager.instance.GetGameSpeed();
 		}
 		if (speedLinesMaterial != null) {
 			ChangeSpeedLinesAccordingToSpeed();
@@ -507,7 +507,7 @@ public class Vehicle : MonoBehaviour {
 				rpUpdate();
 		}
 		else {
-			transform.Translate(new Vector3(0f, 0f, currentSpeed + ostrichExtraSpeed) * Time.deltaTime * n);
+			transform.Translate(new Vector3(0f, 0f, currentSpeed + ostrichExtraSpeed) * Time.deltaTime * gameSpeedFactor);
 		}
 		if (startOstrichExtraSpeedIcrement) {
 			ostrichExtraSpeed += Time.deltaTime * 3f;
@@ -522,7 +522,7 @@ public class Vehicle : MonoBehaviour {
 			if (oppositeLaneCar) {
 				wantedRotationValue = 180f;
 			}
-			rotationYToSet = Mathf.Lerp(rotationYToSet, wantedRotationValue, Time.deltaTime * handling * n);
+			rotationYToSet = Mathf.Lerp(rotationYToSet, wantedRotationValue, Time.deltaTime * handling * gameSpeedFactor);
 			// The clamp keeps the yaw within 40 of the target, so opposite-lane cars keep facing
 			// backwards (180) as SetBackwardVehicle set them.
 			rotationYToSet = Mathf.Clamp(rotationYToSet, wantedRotationValue - 40f, wantedRotationValue + 40f);
@@ -555,7 +555,7 @@ public class Vehicle : MonoBehaviour {
 
 			wtfAdditionalRotation = Mathf.Sin(Time.time * 23f) * wtfRotationSinMultiplier;
 			wtfRotationSinMultiplier = Mathf.Lerp(wtfRotationSinMultiplier, 0f, Time.deltaTime * 5f);
-			rotationYToSet = Mathf.Lerp(rotationYToSet, wantedRotationValue, Time.deltaTime * handling * n) + wtfAdditionalRotation + bullAdditionalRotation;
+			rotationYToSet = Mathf.Lerp(rotationYToSet, wantedRotationValue, Time.deltaTime * handling * gameSpeedFactor) + wtfAdditionalRotation + bullAdditionalRotation;
 			
 			rotationYToSet = Mathf.Clamp(rotationYToSet, -40f, 40f);
 			transform.localEulerAngles = new Vector3(0f, rotationYToSet, 0f);
@@ -1143,13 +1143,13 @@ public class Vehicle : MonoBehaviour {
 	}
 
 	float GetTranslateXForSwitching() {
-		float a = 1f;
+		float directionSign = 1f;
 		if (oppositeLaneCar) {
-			a = -1f;
+			directionSign = -1f;
 		}
 		if (switchLaneIndex < currentLane) {
 			if (transform.position.x > switchLaneCenter) {
-				return -handling * a;
+				return -handling * directionSign;
 			}
 			SetLane(switchLaneIndex, switchLaneCenter);
 			SetX();
@@ -1158,7 +1158,7 @@ public class Vehicle : MonoBehaviour {
 		}
 		if (switchLaneIndex > currentLane) {
 			if (transform.position.x < switchLaneCenter) {
-				return handling * a;
+				return handling * directionSign;
 			}
 			SetLane(switchLaneIndex, switchLaneCenter);
 			SetX();
@@ -1295,38 +1295,38 @@ public class Vehicle : MonoBehaviour {
 	}
 
 	private void rpHandleHit(Collision givenCollision, int givenLayer) {
-		float impactVar = 0f;
+		float healthReduction = 0f;
 		if (givenCollision.gameObject.GetComponent<Obstacle>()) {
-			impactVar = givenCollision.gameObject.GetComponent<Obstacle>().GetHealthReduction();
+			healthReduction = givenCollision.gameObject.GetComponent<Obstacle>().GetHealthReduction();
 		}
 		if (givenLayer == VehicleLayer) {
 			// In a race the car behind loses speed; the car ahead makes the other one lose speed
 			// instead.
 			if (transform.position.z < givenCollision.transform.position.z) {
-				float factor1 = rpVehicleImpactNormalized * rpCurrentSpeed;
-				rpCurrentSpeed = Mathf.Max(0f, rpCurrentSpeed - factor1);
+				float speedLoss = rpVehicleImpactNormalized * rpCurrentSpeed;
+				rpCurrentSpeed = Mathf.Max(0f, rpCurrentSpeed - speedLoss);
 			}
 			else {
 				givenCollision.transform.GetComponent<Vehicle>().rpHandleHitOtherVehicle();
 			}
 		}
 		else if (givenLayer == ObstacleLayer) {
-			if (impactVar > 0f) {
+			if (healthReduction > 0f) {
 				if (vehicleType == VehicleType.SportsCar) {
-					float factor2 = rpObstacleImpactNormalized * rpCurrentSpeed;
-					rpCurrentSpeed = Mathf.Max(0f, rpCurrentSpeed - factor2);
+					float speedLoss = rpObstacleImpactNormalized * rpCurrentSpeed;
+					rpCurrentSpeed = Mathf.Max(0f, rpCurrentSpeed - speedLoss);
 				}
 				else if (vehicleType == VehicleType.SportsCarAI) {
-					float factor3 = 0.75f * rpObstacleImpactNormalized * rpCurrentSpeed;
-					rpCurrentSpeed = Mathf.Max(0f, rpCurrentSpeed - factor3);
+					float speedLoss = 0.75f * rpObstacleImpactNormalized * rpCurrentSpeed;
+					rpCurrentSpeed = Mathf.Max(0f, rpCurrentSpeed - speedLoss);
 				}
 			}
 		}
 	}
 
 	public void rpHandleHitOtherVehicle() {
-		float factor1 = rpVehicleImpactNormalized * rpCurrentSpeed;
-		rpCurrentSpeed = Mathf.Max(0f, rpCurrentSpeed - factor1);
+		float speedLoss = rpVehicleImpactNormalized * rpCurrentSpeed;
+		rpCurrentSpeed = Mathf.Max(0f, rpCurrentSpeed - speedLoss);
 	}
 
 	void GotHit(bool wasFirstHit, int layer, Collision collision) {
@@ -1342,18 +1342,18 @@ public class Vehicle : MonoBehaviour {
 			rpHandleHit(collision, layer);
 		}
 		if (layer == ObstacleLayer) {
-			float num = collision.gameObject.GetComponent<Obstacle>().GetHealthReduction();
+			float healthReduction = collision.gameObject.GetComponent<Obstacle>().GetHealthReduction();
 			if (vehicleType == VehicleType.SportsCarAI || vehicleType == VehicleType.SportsCar || normalVehicleType == NormalVehicleType.Ostrich) {
-				if (num > 0f) {
+				if (healthReduction > 0f) {
 					ChangeSpeed(-1f);
 				}
 			}
 			collision.gameObject.GetComponent<Obstacle>().GotHit();
 			if (mountedState == MountedState.Mounted) {
-				if (num == 0f) {
+				if (healthReduction == 0f) {
 					GameplayManager.instance.ShakeCamera(0.1f, 0.1f);
 				}
-				else if (num < 1f) {
+				else if (healthReduction < 1f) {
 					GameplayManager.instance.ShakeCamera(0.2f, 0.1f);
 				}
 				else {
@@ -1362,7 +1362,7 @@ public class Vehicle : MonoBehaviour {
 			}
 			// Above 1000 a hit counts as deadly; elephants survive destructible ones outside
 			// racing, and indestructible obstacles kill any rider but AI cars.
-			if (num > 1000f) {
+			if (healthReduction > 1000f) {
 				if (vehicleType == VehicleType.SportsCarAI) {
 				}
 				else {
@@ -1395,7 +1395,7 @@ public class Vehicle : MonoBehaviour {
 			else {
 				if (mountedState == MountedState.Mounted && normalVehicleType != NormalVehicleType.Elephant) {
 					if (!GameplayManager.instance.GetRacingMode() && vehicleType != VehicleType.SportsCar) {
-						currentHealth -= num;
+						currentHealth -= healthReduction;
 					}
 					// Clamp keeps health from going below zero, so CheckForHealthZero can compare
 					// against exactly 0.
@@ -1405,7 +1405,7 @@ public class Vehicle : MonoBehaviour {
 						AudioManager.instance.PlaySoundEffect("SoftCollision");
 					}
 				}
-				if (mountedState == MountedState.Mounted && num > 0f) {
+				if (mountedState == MountedState.Mounted && healthReduction > 0f) {
 					if (normalVehicleType != NormalVehicleType.Elephant || vehicleType == VehicleType.SportsCar) {
 						ChangeSpeed(-1f);
 						GameplayManager.instance.IncreasePoliceBarByHitDuringNormalMode();
@@ -1415,7 +1415,7 @@ public class Vehicle : MonoBehaviour {
 					}
 				}
 			}
-			if (mountedState == MountedState.Mounted && num > 0f) {
+			if (mountedState == MountedState.Mounted && healthReduction > 0f) {
 				GameplayManager.instance.SetDeathReason("obstacle-collision");
 			}
 			CheckForHealthZero();
@@ -1587,12 +1587,12 @@ public class Vehicle : MonoBehaviour {
 			}
 		}
 		if (collision.gameObject.layer == VehicleLayer || collision.gameObject.layer == CopCarLayer) {
-			// Stay contacts use the literal layer numbers 9 and 10, so cop-car contact here is
+			// Stay contacts pass VehicleLayer and ObstacleLayer, so cop-car contact here is
 			// handled as a vehicle hit.
-			GotHit(false, 9, collision);
+			GotHit(false, VehicleLayer, collision);
 		}
 		else if (collision.gameObject.layer == ObstacleLayer && !collision.gameObject.GetComponent<Obstacle>().GetAlreadyHit()) {
-			GotHit(false, 10, collision);
+			GotHit(false, ObstacleLayer, collision);
 		}
 	}
 
