@@ -37,7 +37,7 @@ public class FrontSlidingCop : MonoBehaviour {
 
         // Once the chase ends the cop coasts to a halt, its rigidbody velocity zeroed so only the
         // translate moves it.
-        if (GameplayManager.instance.dead || GameplayManager.instance.GetRaceFinished() || GameplayManager.instance.GetCopChaseState() == 0)
+        if (GameplayManager.instance.dead || GameplayManager.instance.GetRaceFinished() || GameplayManager.instance.GetCopChaseState() == CopChaseState.NotStarted)
         {
             transform.Translate(new Vector3(0, 0, currentSpeed) * Time.deltaTime * GameplayManager.instance.GetGameSpeed());
             currentSpeed = Mathf.Lerp(currentSpeed, 0, Time.deltaTime * 4);
