@@ -98,13 +98,11 @@ public class OLDFollowingCop : MonoBehaviour
                     // distance 3, diff 1 gives 1/3.
                     float amount = Mathf.InverseLerp(0, distance, diff);
 
-                    float currentX = 0;
-
-                    Vector3 pos = Vector3.Lerp(positions[i - 1], positions[i], amount) + new Vector3(currentX, 0, zOffset);
-                    Quaternion f = Quaternion.Lerp(rotations[i - 1], rotations[i], amount);
+                    Vector3 pos = Vector3.Lerp(positions[i - 1], positions[i], amount) + new Vector3(0, 0, zOffset);
+                    Quaternion rotation = Quaternion.Lerp(rotations[i - 1], rotations[i], amount);
 
                     transform.position = pos;
-                    transform.rotation = f;
+                    transform.rotation = rotation;
                     break;
                 }
 
