@@ -514,8 +514,8 @@ public class Randomizer : MonoBehaviour
 				else
 				{
 					// Produces -1 or +1. Edge lanes 0 and 3 can only move inward.
-					int shouldGoLeft=Random.Range(0,2)*2-1;
-					randomLaneIndex+=shouldGoLeft;
+					int laneStep=Random.Range(0,2)*2-1;
+					randomLaneIndex+=laneStep;
 				}
 				// The first coin after a lane change sits halfway between the old and new lane.
 				// The next coin snaps to the new lane center.

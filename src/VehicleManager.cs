@@ -199,7 +199,7 @@ public class VehicleManager : MonoBehaviour
 
     private void SpawnVehicle()
     {
-        Transform firstVehicleInstantiated = null;
+        Transform lastVehicleInstantiated = null;
         // A row is spawned only by chance (forwardProbability) unless a special elephant is queued
         // or the tutorial jump car is still due; otherwise only the gap is rerolled, which leaves
         // an empty stretch.
@@ -212,15 +212,15 @@ public class VehicleManager : MonoBehaviour
                 Transform vehicleInstantiated = InstantiateVehicle(lanesToInstantiate[i]);
                 if (vehicleInstantiated)
                 {
-                    firstVehicleInstantiated = vehicleInstantiated;
+                    lastVehicleInstantiated = vehicleInstantiated;
                 }
             }
             // The batch is cleared after the row so the next row may reuse any lane; during the
             // row it holds lanes already taken.
             currentHorizontalBatch.Clear();
-            // firstVehicleInstantiated is the last non-null vehicle of the row, and every row has
+            // lastVehicleInstantiated is the last non-null vehicle of the row, and every row has
             // the same offset, so any of them gives the row's end point.
-            currentForwardTransformZ = firstVehicleInstantiated.Find("EndPoint");
+            currentForwardTransformZ = lastVehicleInstantiated.Find("EndPoint");
         }
 
         currentForwardOffsetZ = Random.Range(minVehicleDistance, maxVehicleDistance);
