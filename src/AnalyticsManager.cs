@@ -106,9 +106,9 @@ public class AnalyticsManager : MonoBehaviour
 	}
 
 
-	public void LogEvent(string val, string val2, int  param)
+	public void LogEvent(string eventName, string parameterName, int  parameterValue)
 	{
-		Firebase.Analytics.FirebaseAnalytics.LogEvent(val, val2, param);
+		Firebase.Analytics.FirebaseAnalytics.LogEvent(eventName, parameterName, parameterValue);
 	}
 
 	
@@ -177,20 +177,20 @@ public class AnalyticsManager : MonoBehaviour
 	{
 		AnalyticsEvent.IAPTransaction(transactionContext: transactionContext, price: price, itemId: itemId, itemType: itemType, level: level, transactionId: transactionId, eventData: eventData);
 		// Firebase gets the item id and price as a single parameter, not the eventData dictionary.
-		FirebaseAnalytics.LogEvent("IAPTransaction", itemId, (double)price);
+		FirebaseAnalytics.LogEvent("IAPTransaction", itemId, price);
 		appFlyerInstance.TrackRichEvent("IAPTransaction", SetDictionaryValues(eventData));
 	}
 	public void LogItemAcquired(AcquisitionType currencyType, string transactionContext, float amount, string itemId, string itemType, string level, string transactionId, IDictionary<string,object> eventData)
 	{
 		AnalyticsEvent.ItemAcquired(currencyType: currencyType, transactionContext: transactionContext, amount:amount, itemId: itemId, itemType: itemType, level: level, transactionId: transactionId, eventData: eventData);
-		FirebaseAnalytics.LogEvent("IAPAcquired", itemId, (double)amount);
+		FirebaseAnalytics.LogEvent("IAPAcquired", itemId, amount);
 		appFlyerInstance.TrackRichEvent("IAPAcquired", SetDictionaryValues(eventData));
 
 	}
 	public void LogItemSpent(AcquisitionType currencyType, string transactionContext, float amount, string itemId, string itemType, string level, string transactionId, IDictionary<string,object> eventData)
 	{
 		AnalyticsEvent.ItemSpent(currencyType: currencyType, transactionContext: transactionContext, amount:amount, itemId: itemId, itemType: itemType, level: level, transactionId: transactionId, eventData: eventData);
-		FirebaseAnalytics.LogEvent("ItemSpent", itemId, (double)amount);
+		FirebaseAnalytics.LogEvent("ItemSpent", itemId, amount);
 		appFlyerInstance.TrackRichEvent("ItemSpent", SetDictionaryValues(eventData));
 	}
 	public void LogPushNotificationClick(string message_id, IDictionary<string,object> eventData)
