@@ -79,9 +79,9 @@ public class CurrencyManager
         currencyAccounts = new List<CurrencyAccount>(currencyTypeCount);
         for (int i = 0; i < currencyTypeCount; i++)
         {
-            CurrencyAccount temp = new CurrencyAccount();
-            temp.Initialize(currenciesList[i]);
-            currencyAccounts.Add(temp);
+            CurrencyAccount account = new CurrencyAccount();
+            account.Initialize(currenciesList[i]);
+            currencyAccounts.Add(account);
         }
     }
 

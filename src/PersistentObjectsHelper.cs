@@ -35,8 +35,6 @@ public class PersistentObjectsHelper : MonoBehaviour
 		InventoryManager.Initialize();
 		ProgressManager.Initialize();
 
-		FireBaseDynamicLinkInitializer fireBaseDynamicLink = FindObjectOfType<FireBaseDynamicLinkInitializer>();
-
 		for (int i = 0; i < ProgressManager.RacesManager.AllEvents.Count; i++)
 		{
 			if(!ProgressManager.RacesManager.AllEvents[i].IsUnlocked)

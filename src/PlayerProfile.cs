@@ -140,22 +140,19 @@ public class PlayerProfile : MonoBehaviour {
 		// DateTime.Parse throws if the key was never set, since the empty string it then reads
 		// cannot be parsed. Call this only after SetRepairTimerEndValue. Saving and reading both
 		// use the current culture, so a locale change in between can break parsing.
-		DateTime a = System.DateTime.Parse(PlayerPrefs.GetString("RepairTimerEndValue"));
-		return a;
+		return System.DateTime.Parse(PlayerPrefs.GetString("RepairTimerEndValue"));
     }
 
 	public void SetRepairTimerEnable(bool val)
     {
-		int interimVal = Convert.ToInt32(val);
-		PlayerPrefs.SetInt("RepairTimerEnable", interimVal);
+		PlayerPrefs.SetInt("RepairTimerEnable", Convert.ToInt32(val));
     }
 
 	public bool GetRepairTimerEnable()
     {
 		int interim = PlayerPrefs.GetInt("RepairTimerEnable");
 		// Any nonzero stored value reads as enabled, not only 1.
-		bool retVal = interim==0?false:true;
-		return retVal;
+		return interim==0?false:true;
     }
 
 	/// <summary>

@@ -24,7 +24,6 @@ public class SportsCarInventory
         List<SportsCarData> defaultCarStats = GameItemsCatalogue.SportsCars;
         for (int i = 0; i < allSportsCars.Count; i++)
         {
-            SportsCarData currentCar = allSportsCars[i];
             for (int j = 0; j <defaultCarStats.Count; j++)
             {
                 if (defaultCarStats[j].uid == allSportsCars[i].uid)
