@@ -73,11 +73,11 @@ public class RaceDetailsDisplay : MonoBehaviour
 	{
 		// -1 is left in place when givenEvent is null. In that case the previous eventOnDisplay is
 		// shown again, and the first call with null throws on the Name read.
-		int props = -1;
+		int carIDToUse = -1;
 		if (givenEvent != null)
 		{
 			eventOnDisplay = givenEvent;
-			props = eventOnDisplay.RequiredCarIDToUse;
+			carIDToUse = eventOnDisplay.RequiredCarIDToUse;
 		}
 
 		if( null != eventName )
@@ -142,7 +142,7 @@ public class RaceDetailsDisplay : MonoBehaviour
 		// Set Name Text
 		if( null != carName )
 		{
-			carName.text = InventoryManager.SportsCars.GetCarForID(props).name;
+			carName.text = InventoryManager.SportsCars.GetCarForID(carIDToUse).name;
 			
 			
 		}
@@ -152,10 +152,10 @@ public class RaceDetailsDisplay : MonoBehaviour
 		{
 			// A status value of 2 or more counts as owned. carNotOwnedText must be assigned
 			// whenever carOwnedText is, because only carOwnedText is null-checked.
-			int rowendedCarStatus = (int)InventoryManager.SportsCars.GetCarForID(props).status;
+			int requiredCarStatus = (int)InventoryManager.SportsCars.GetCarForID(carIDToUse).status;
 			
 			// If owned
-			if (rowendedCarStatus >= 2)
+			if (requiredCarStatus >= 2)
 			{
 				carOwnedText.SetActive(true);
 				carNotOwnedText.SetActive(false);
@@ -177,9 +177,9 @@ public class RaceDetailsDisplay : MonoBehaviour
 				item.SetActive(false);
 			}
 			
-			// props indexes carImageObjects directly, so the list needs an entry for every car ID.
+			// carIDToUse indexes carImageObjects directly, so the list needs an entry for every car ID.
 			// A -1 from a null event throws here.
-			carImageObjects[props].SetActive(true);
+			carImageObjects[carIDToUse].SetActive(true);
 		}
 
 		if( null != raceButton && GameController.instance.tutorialManager.GetTutorialStage() == TutorialStage.RaceTime )
