@@ -150,12 +150,12 @@ public class RaceDetailsDisplay : MonoBehaviour
 		// Do Ownership Check
 		if (carOwnedText != null)
 		{
-			// A status value of 2 or more counts as owned. carNotOwnedText must be assigned
+			// A status of Repaired or more counts as owned. carNotOwnedText must be assigned
 			// whenever carOwnedText is, because only carOwnedText is null-checked.
-			int requiredCarStatus = (int)InventoryManager.SportsCars.GetCarForID(carIDToUse).status;
+			SportsCarStatus requiredCarStatus = InventoryManager.SportsCars.GetCarForID(carIDToUse).status;
 			
 			// If owned
-			if (requiredCarStatus >= 2)
+			if (requiredCarStatus >= SportsCarStatus.Repaired)
 			{
 				carOwnedText.SetActive(true);
 				carNotOwnedText.SetActive(false);
