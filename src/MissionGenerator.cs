@@ -36,7 +36,6 @@ public class MissionGenerator
 	{
 		Mission template = GetATemplateMission(givenSerialNumber);
 
-		int newSerial = givenSerialNumber;
 		var eventType = template.Event.Type;
 		var dataType = template.Event.Data.Type;
 		int? referenceId = template.Event.Data.DataID;
@@ -53,7 +52,7 @@ public class MissionGenerator
 		var eventObject = new MissionEvent(eventType, eventData);
 
 		Mission newMission = new Mission(	givenEvent: eventObject, 
-											givenID: newSerial, 
+											givenID: givenSerialNumber, 
 											givenTargetCount: targetCount, 
 											givenAttemptsLimit: attemptsLimit, 
 											givenSkipCost: skipCost, 
