@@ -255,10 +255,10 @@ public class IngameMenuController : MonoBehaviour
             // The marker's y position moves from -24.4 at the start to 24.8 at the finish. For
             // example, an opponent halfway through the race puts the marker at -24.4 + 0.5 × 49.2
             // = 0.2. If the race distance is 0, the division produces a non-finite value.
-            float playerDistanceMarkerhmm = Mathf.Lerp(-24.4f, 24.8f, opponentsHighestDistanceCovered / wholeDistance);
+            float bestOpponentMarkerY = Mathf.Lerp(-24.4f, 24.8f, opponentsHighestDistanceCovered / wholeDistance);
             rpBestOpponentDistanceMarker.anchoredPosition3D = new Vector3(
                 rpBestOpponentDistanceMarker.anchoredPosition3D.x,
-                playerDistanceMarkerhmm,
+                bestOpponentMarkerY,
                 rpBestOpponentDistanceMarker.anchoredPosition3D.z
             );
 
@@ -381,14 +381,14 @@ public class IngameMenuController : MonoBehaviour
 
             // Only "rd" or "th" is produced, because this branch handles positions of 3 and above.
             // For example, 3 gives "3rd" and 5 gives "5th".
-            string positionTumbleCode = "rd";
+            string ordinalSuffix = "rd";
 
             if(position > 3)
             {
-                positionTumbleCode = "th";
+                ordinalSuffix = "th";
             }
 
-            raceResultScreen.transform.Find("ContainerGroup/LastPositionText").GetComponent<TextMeshProUGUI>().text = "You came " + position.ToString() + positionTumbleCode + "\nBetter luck next time!";
+            raceResultScreen.transform.Find("ContainerGroup/LastPositionText").GetComponent<TextMeshProUGUI>().text = "You came " + position.ToString() + ordinalSuffix + "\nBetter luck next time!";
         }
 
         // Started by method name, so it can be stopped with StopCoroutine("TransitionFromLeft").
