@@ -170,9 +170,9 @@ public class HUDScript : MonoBehaviour
             // Casting to int truncates toward zero. With a start of 0 and a final value of 10 at
             // progress 0.55, Lerp gives 5.5 and the display shows 5. The count ends only when the
             // truncated value equals the final amount exactly.
-            int myFloat = (int)Mathf.Lerp(cashStartAmount, cashfinalAmount, cashlerp);
-            cashCurrencyHUDText.text = string.Empty + string.Format("{0:n0}", myFloat);
-            if (myFloat == cashfinalAmount)
+            int displayedAmount = (int)Mathf.Lerp(cashStartAmount, cashfinalAmount, cashlerp);
+            cashCurrencyHUDText.text = string.Empty + string.Format("{0:n0}", displayedAmount);
+            if (displayedAmount == cashfinalAmount)
             {
                 cashlerp = 0f;
                 canLerpCash = false;
@@ -183,9 +183,9 @@ public class HUDScript : MonoBehaviour
         {
             coinlerp += (Time.deltaTime / duration);
 
-            int myFloat = (int)Mathf.Lerp(coinStartAmount, coinfinalAmount, coinlerp);
-            premiumCurrencyHUDText.text = string.Empty + string.Format("{0:n0}", myFloat);
-            if (myFloat == coinfinalAmount)
+            int displayedAmount = (int)Mathf.Lerp(coinStartAmount, coinfinalAmount, coinlerp);
+            premiumCurrencyHUDText.text = string.Empty + string.Format("{0:n0}", displayedAmount);
+            if (displayedAmount == coinfinalAmount)
             {
                 coinlerp = 0f;
                 canLerpCoins = false;
@@ -196,9 +196,9 @@ public class HUDScript : MonoBehaviour
         {
             gearlerp += (Time.deltaTime / duration);
 
-            int myFloat = (int)Mathf.Lerp(gearStartAmount, gearfinalAmount, gearlerp);
-            gearsCurrencyHUDText.text = string.Empty + string.Format("{0:n0}", myFloat);
-            if (myFloat == gearfinalAmount)
+            int displayedAmount = (int)Mathf.Lerp(gearStartAmount, gearfinalAmount, gearlerp);
+            gearsCurrencyHUDText.text = string.Empty + string.Format("{0:n0}", displayedAmount);
+            if (displayedAmount == gearfinalAmount)
             {
                 gearlerp = 0f;
                 canLerpGear = false;
@@ -285,7 +285,7 @@ public class HUDScript : MonoBehaviour
 
     public void RunGearAddAnim()
     {
-        var myCoin = (GameObject)Instantiate(gearAnimPrefab, new Vector3(gearHudPosition.transform.position.x + 0.5f, gearHudPosition.transform.position.y - 0.75f, gearHudPosition.transform.position.z), Quaternion.identity);
+        var myCoin = Instantiate(gearAnimPrefab, new Vector3(gearHudPosition.transform.position.x + 0.5f, gearHudPosition.transform.position.y - 0.75f, gearHudPosition.transform.position.z), Quaternion.identity);
         myCoin.transform.parent =  GameObject.Find("Canvas").transform;
         myCoin.transform.localScale = new Vector3(1, 1, 1);
     }
@@ -294,7 +294,7 @@ public class HUDScript : MonoBehaviour
     {
             // The cash effect spawns at the last tapped position, not at the HUD, so it requires
             // GameController.instance to be present.
-            var myCoin = (GameObject)Instantiate(cashAnimPrefab, GameController.instance.lastTappedPos, Quaternion.identity);
+            var myCoin = Instantiate(cashAnimPrefab, GameController.instance.lastTappedPos, Quaternion.identity);
             // The effect is re-parented to the object named "Canvas", and its scale is reset to 1
             // so the canvas scale does not shrink or grow it.
             myCoin.transform.parent = GameObject.Find("Canvas").transform;
@@ -304,7 +304,7 @@ public class HUDScript : MonoBehaviour
 
     }
     public void RunCoinAddAnim()
-    {      var myCoin = (GameObject)Instantiate(goldAnimPrefab, new Vector3(coinHudPosition.transform.position.x + 0.25f, coinHudPosition.transform.position.y - 0.75f, coinHudPosition.transform.position.z), Quaternion.identity);
+    {      var myCoin = Instantiate(goldAnimPrefab, new Vector3(coinHudPosition.transform.position.x + 0.25f, coinHudPosition.transform.position.y - 0.75f, coinHudPosition.transform.position.z), Quaternion.identity);
             myCoin.transform.parent =GameObject.Find("Canvas").transform;
             myCoin.transform.localScale = new Vector3(1, 1, 1);
 
