@@ -47,7 +47,7 @@ public class Collectable : MonoBehaviour {
             // DestroyCollectable.
             if ((myVisualTransform.position - this.collectorTransform.position).sqrMagnitude < 1.5f) {
 
-                Transform fx = (Transform)Instantiate(this.collectedParticles, this.collectorTransform.position, Quaternion.identity, GameObject.Find("ParticlesGroup").transform);
+                Transform fx = Instantiate(this.collectedParticles, this.collectorTransform.position, Quaternion.identity, GameObject.Find("ParticlesGroup").transform);
                 
                 if (this.collectableType == CollectableType.Cash)
                     fx.Find("MultiplierGroup/Visual").GetComponent<TextMeshPro>().text = GameplayManager.randomizer.GetCashNumber() + "X";

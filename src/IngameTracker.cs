@@ -28,7 +28,7 @@ public class IngameTracker : MonoBehaviour
             {
                 int wholeSeconds = Mathf.FloorToInt(this.copChaseDuration);
                 this.SendCopChaseDurationEvent(wholeSeconds);
-                this.copChaseDuration -= (float)wholeSeconds;
+                this.copChaseDuration -= wholeSeconds;
             }
         }
         // Paused time is excluded because the timer only advances while the game is not paused.
@@ -39,7 +39,7 @@ public class IngameTracker : MonoBehaviour
             {
                 int wholeSeconds = Mathf.FloorToInt(this.normalCarJackDuration);
                 this.SendNormalCarJackDurationEvent(wholeSeconds);
-                this.normalCarJackDuration -= (float)wholeSeconds;
+                this.normalCarJackDuration -= wholeSeconds;
             }
         }
         if (this.isSportsCarJackInProgress && !GameplayManager.instance.gamePaused)
@@ -49,7 +49,7 @@ public class IngameTracker : MonoBehaviour
             {
                 int wholeSeconds = Mathf.FloorToInt(this.sportsCarJackDuration);
                 this.SendSportsCarJackDurationEvent(wholeSeconds);
-                this.sportsCarJackDuration -= (float)wholeSeconds;
+                this.sportsCarJackDuration -= wholeSeconds;
             }
         }
     }
