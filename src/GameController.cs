@@ -97,7 +97,7 @@ public class GameController : MonoBehaviour {
 		menuType = mt;
 	}
 	public void ShowAppodeal(){
-		GameObject appodealInstance = Instantiate (appodealPrefab, GameObject.Find ("Canvas").transform);
+		Instantiate (appodealPrefab, GameObject.Find ("Canvas").transform);
 	}
 	public int DetermineMysteryBox(){
 		// Range with ints excludes the upper bound, so ran is 1..100: 1–65 gives type 1 (65%),

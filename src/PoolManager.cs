@@ -25,8 +25,7 @@ public class PoolManager : MonoBehaviour
     public Transform SpawnVehicle(Transform vehicleToSpawn)
     {
         // Returns a new instance at the prefab's transform; the caller positions it.
-        Transform spawnedVehicle = GameObject.Instantiate(vehicleToSpawn);
-        return spawnedVehicle;
+        return GameObject.Instantiate(vehicleToSpawn);
     }
 
     public void DestroyVehicle(Transform vehicleToDestroy)
