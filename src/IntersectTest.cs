@@ -34,9 +34,9 @@ public class intersectTest : MonoBehaviour {
         rectangle.rotation = Quaternion.identity;
 
         // XZ rectangle from its min corner: size 4×2 centred at (10, 5) gives x 8, y 4.
-        Rect boat = new Rect(rectangle.position.x - collider.size.x / 2.0f, rectangle.position.z - collider.size.z / 2.0f, collider.size.x, collider.size.z);
-        Debug.Log(boat);
-        Debug.Log(MyMath.CircleRectangleIntersectTest(boat, new Vector2(circle.position.x, circle.position.z), circle.localScale.x / 2.0f));
+        Rect vehicleRect = new Rect(rectangle.position.x - collider.size.x / 2.0f, rectangle.position.z - collider.size.z / 2.0f, collider.size.x, collider.size.z);
+        Debug.Log(vehicleRect);
+        Debug.Log(MyMath.CircleRectangleIntersectTest(vehicleRect, new Vector2(circle.position.x, circle.position.z), circle.localScale.x / 2.0f));
 
         circle.parent = null;
         circle.position = savedCirclePosition;
