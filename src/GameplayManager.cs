@@ -1101,7 +1101,7 @@ public class GameplayManager : MonoBehaviour
 	#region Pattern_Switcher
 
 	/// <summary>
-	/// checks every frame for the player position, and switches patterns every distance threshplan
+	/// checks every frame for the player position, and switches patterns every distance threshold
 	/// </summary>
 	void PatternSwitcher()
 	{
