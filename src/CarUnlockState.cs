@@ -139,7 +139,6 @@ public class CarUnlockState : MonoBehaviour
             progressDone++;
         }
 
-        var aaa = progressDone + "/3";
         if(progressDone == 3)
         {
             firstGreenTick.gameObject.SetActive(true);
@@ -149,7 +148,7 @@ public class CarUnlockState : MonoBehaviour
             firstGreyTick.gameObject.SetActive(true);
         }
         firstProgress.gameObject.SetActive(true);
-        firstProgress.text = aaa;
+        firstProgress.text = progressDone + "/3";
     }
 
     private void SetSecondProgressText(int carNumber)

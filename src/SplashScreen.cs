@@ -17,8 +17,7 @@ public class SplashScreen : MonoBehaviour {
 	private bool canShowAppodeal = true;
 
 	void Start () {
-		Color tmp = new Color (spalshImage.color.r, spalshImage.color.g, spalshImage.color.b, 0f);
-		spalshImage.color = tmp;
+		spalshImage.color = new Color (spalshImage.color.r, spalshImage.color.g, spalshImage.color.b, 0f);
 		canFadeOut = true;
 	}
 

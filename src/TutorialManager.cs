@@ -22,10 +22,9 @@ public class TutorialManager : MonoBehaviour
         // The presence of the key, not its value, marks a returning player; stage 0 is written
         // below so the next launch takes this branch.
         if (PlayerPrefs.HasKey("TutorialStagePP")) {
-            int val = PlayerPrefs.GetInt("TutorialStagePP");
             // The stored int is cast straight to the enum, so reordering or renumbering
             // TutorialStage members changes which stage saved players resume at.
-            tutorialStage = (TutorialStage) val;
+            tutorialStage = (TutorialStage) PlayerPrefs.GetInt("TutorialStagePP");
         }
         else {
             Debug.Log("Setting First Launch");
