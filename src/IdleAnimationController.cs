@@ -16,17 +16,17 @@ public class IdleAnimationController : MonoBehaviour
     {
         // Random.Range with ints excludes the upper bound, so the result is 1 to 100. Values 1 to
         // 25 fire no trigger, which gives about a 25% chance of no change.
-        int seed = Random.Range(1, 101);
+        int roll = Random.Range(1, 101);
 
-        if (seed > 25 && seed <= 50)
+        if (roll > 25 && roll <= 50)
         {
             animator.SetTrigger("Idle4");
         }
-        else if (seed > 50 && seed <= 75)
+        else if (roll > 50 && roll <= 75)
         {
             animator.SetTrigger("Idle3");
         }
-        else if (seed > 75 && seed <= 100)
+        else if (roll > 75 && roll <= 100)
         {
             animator.SetTrigger("Idle5");
         }

@@ -122,90 +122,89 @@ public class MysteryBoxScript : MonoBehaviour {
     public void GetRewards() {
         // Each branch rolls cash, a chance to double it, one clothing type and gold, then grants
         // through ShowRewards.
-        int mTemp = currentMysteryBox;
-        int rndm = 0;
-        if(mTemp == 1) {
+        int roll = 0;
+        if(currentMysteryBox == 1) {
             commonHeading.SetActive(true);
             epicHeading.SetActive(false);
             rareHeading.SetActive(false);
             // Random.Range on ints excludes the upper bound, so this is 100 to 150; rounding to
             // tens gives 100 to 150 in steps of 10, e.g. 134 -> 130, 145 -> 140 (Math.Round rounds
             // .5 to even).
-            rndm = Random.Range(100, 151);
-            rndm = (int)System.Math.Round(rndm / 10f) * 10;
-            cashAdded = rndm;
+            roll = Random.Range(100, 151);
+            roll = (int)System.Math.Round(roll / 10f) * 10;
+            cashAdded = roll;
 
             //---check if double
-            rndm = Random.Range(1, 11);
-            if(rndm > 9) {
+            roll = Random.Range(1, 11);
+            if(roll > 9) {
                 cashAdded = cashAdded * 2;
             }
             // Values 1 to 4, so exactly one of the four clothing types is granted.
-            rndm = Random.Range(1, 5);
+            roll = Random.Range(1, 5);
 
-            if (rndm == 1) {
+            if (roll == 1) {
                 // 10 to 20 rounded to tens gives 10 or 20; 15 rounds to 20 because 1.5 rounds to
                 // the even 2.
                 topAdded = (int)System.Math.Round(Random.Range(10, 21) / 10f) * 10;
             }
-            if (rndm == 2) {
+            if (roll == 2) {
                 bottomAdded = (int)System.Math.Round(Random.Range(10, 21) / 10f) * 10;
             }
-            if (rndm == 3) {
+            if (roll == 3) {
                 accessoriesAdded = (int)System.Math.Round(Random.Range(10, 21) / 10f) * 10;
             }
-            if (rndm == 4) {
+            if (roll == 4) {
                 shoesAdded = (int)System.Math.Round(Random.Range(10, 21) / 10f) * 10;
             }
 
             // 1 to 100; 90 and above is 11 values, an 11% chance of one gold. Otherwise the common
             // box gives none.
-            rndm = Random.Range(1, 101);
-            if(rndm >= 90) {
+            roll = Random.Range(1, 101);
+            if(roll >= 90) {
                 goldAdded = 1;
             }
-        } else if(mTemp == 2) {
+        } else if(currentMysteryBox == 2) {
             commonHeading.SetActive(false);
             epicHeading.SetActive(true);
             rareHeading.SetActive(false);
 
             rewardsContainer.SetActive(true);
             // 200 to 300 rounded to tens.
-            rndm = Random.Range(200, 301);
-            rndm = (int)System.Math.Round(rndm / 10f) * 10;
-            cashAdded = rndm;
+            roll = Random.Range(200, 301);
+            roll = (int)System.Math.Round(roll / 10f) * 10;
+            cashAdded = roll;
 
             //---check if double
-            rndm = Random.Range(1, 11);
-            if (rndm > 9) {
+            roll = Random.Range(1, 11);
+            if (roll > 9) {
                 cashAdded = cashAdded * 2;
             }
 
-            rndm = Random.Range(1, 5);
+            roll = Random.Range(1, 5);
 
-            if (rndm == 1) {
+            if (roll == 1) {
                 // Tops in epic and rare boxes start at 15, giving 20 or 30; the other types can
                 // also give 10.
                 topAdded = (int)System.Math.Round(Random.Range(15, 31) / 10f) * 10;
             }
-            if (rndm == 2) {
+            if (roll == 2) {
                 bottomAdded = (int)System.Math.Round(Random.Range(10, 31) / 10f) * 10;
             }
-            if (rndm == 3) {
+            if (roll == 3) {
                 accessoriesAdded = (int)System.Math.Round(Random.Range(10, 31) / 10f) * 10;
             }
-            if (rndm == 4) {
+            if (roll == 4) {
                 shoesAdded = (int)System.Math.Round(Random.Range(10, 31) / 10f) * 10;
             }
 
             // 11% chance of 2 gold, else 1; epic boxes always give gold.
-            rndm = Random.Range(1, 101);
-            if (rndm >= 90) {
+            roll = Random.Range(1, 101);
+            if (roll >= 90) {
                 goldAdded = 2;
             } else {
                 goldAdded = 1;
             }
-        } else if (mTemp == 3) {
+        } else if (currentMysteryBox == 3) {
 
             commonHeading.SetActive(false);
             epicHeading.SetActive(false);
@@ -213,40 +212,40 @@ public class MysteryBoxScript : MonoBehaviour {
 
             rewardsContainer.SetActive(true);
             // 400 to 551, so rounding gives 400 to 550.
-            rndm = Random.Range(400, 552);
-            rndm = (int)System.Math.Round(rndm / 10f) * 10;
-            cashAdded = rndm;
+            roll = Random.Range(400, 552);
+            roll = (int)System.Math.Round(roll / 10f) * 10;
+            cashAdded = roll;
 
             //---check if double
-            rndm = Random.Range(1, 11);
+            roll = Random.Range(1, 11);
             // Values 9 and 10 double the cash, a 20% chance, twice the other boxes.
-            if (rndm > 8) {
+            if (roll > 8) {
                 cashAdded = cashAdded * 2;
             }
 
-            rndm = Random.Range(1, 5);
+            roll = Random.Range(1, 5);
 
-            if (rndm == 1) {
+            if (roll == 1) {
                 topAdded = (int)System.Math.Round(Random.Range(15, 31) / 10f) * 10;
             }
-            if (rndm == 2) {
+            if (roll == 2) {
                 bottomAdded = (int)System.Math.Round(Random.Range(10, 31) / 10f) * 10;
             }
-            if (rndm == 3) {
+            if (roll == 3) {
                 accessoriesAdded = (int)System.Math.Round(Random.Range(10, 31) / 10f) * 10;
             }
-            if (rndm == 4) {
+            if (roll == 4) {
                 shoesAdded = (int)System.Math.Round(Random.Range(10, 31) / 10f) * 10;
             }
 
-            rndm = Random.Range(1, 101);
+            roll = Random.Range(1, 101);
             // 80 to 100 is 21 values, a 21% chance of 3 gold, else 2.
-            if (rndm >= 80) {
+            if (roll >= 80) {
                 goldAdded = 3;
             } else {
                 goldAdded = 2;
             }
-        }else if(mTemp == 4) {
+        }else if(currentMysteryBox == 4) {
             commonHeading.SetActive(true);
             epicHeading.SetActive(false);
             rareHeading.SetActive(false);
@@ -254,39 +253,39 @@ public class MysteryBoxScript : MonoBehaviour {
             rewardsContainer.SetActive(true);
 
             // Upper bound excluded: 200 to 249, rounding to 200 to 250.
-            rndm = Random.Range(200, 250);
-            rndm = (int)System.Math.Round(rndm / 10f) * 10;
-            cashAdded = rndm;
+            roll = Random.Range(200, 250);
+            roll = (int)System.Math.Round(roll / 10f) * 10;
+            cashAdded = roll;
 
-            rndm = Random.Range(1, 11);
-            if (rndm > 9) {
+            roll = Random.Range(1, 11);
+            if (roll > 9) {
                 cashAdded = cashAdded * 2;
             }
 
-            rndm = Random.Range(1, 101);
+            roll = Random.Range(1, 101);
             // 75 to 100 is 26 values, a 26% chance of 2 gold.
-            if (rndm >= 75) {
+            if (roll >= 75) {
                 goldAdded = 2;
             } else {
                 goldAdded = 1;
             }
 
-            rndm = Random.Range(1, 5);
+            roll = Random.Range(1, 5);
 
-            if (rndm == 1) {
+            if (roll == 1) {
                 // Race boxes give a fixed clothing amount in place of a rolled one.
                 topAdded = 10;
             }
-            if (rndm == 2) {
+            if (roll == 2) {
                 bottomAdded = 10;
             }
-            if (rndm == 3) {
+            if (roll == 3) {
                 accessoriesAdded = 10;
             }
-            if (rndm == 4) {
+            if (roll == 4) {
                 shoesAdded = 10;
             }
-        } else if (mTemp == 5) {
+        } else if (currentMysteryBox == 5) {
 
             commonHeading.SetActive(false);
             epicHeading.SetActive(true);
@@ -295,73 +294,73 @@ public class MysteryBoxScript : MonoBehaviour {
             rewardsContainer.SetActive(true);
 
             // 350 to 399, rounding to 350 to 400.
-            rndm = Random.Range(350, 400);
-            rndm = (int)System.Math.Round(rndm / 10f) * 10;
-            cashAdded = rndm;
+            roll = Random.Range(350, 400);
+            roll = (int)System.Math.Round(roll / 10f) * 10;
+            cashAdded = roll;
 
-            rndm = Random.Range(1, 11);
-            if (rndm > 9) {
+            roll = Random.Range(1, 11);
+            if (roll > 9) {
                 cashAdded = cashAdded * 2;
             }
 
             
-            rndm = Random.Range(1, 101);
+            roll = Random.Range(1, 101);
             // 50 to 100 is 51 values, a 51% chance of the higher gold amount.
-            if (rndm >= 50) {
+            if (roll >= 50) {
                 goldAdded = 2;
             } else {
                 goldAdded = 1;
             }
 
-            rndm = Random.Range(1, 5);
+            roll = Random.Range(1, 5);
 
-            if (rndm == 1) {
+            if (roll == 1) {
                 topAdded = 15;
             }
-            if (rndm == 2) {
+            if (roll == 2) {
                 bottomAdded = 15;
             }
-            if (rndm == 3) {
+            if (roll == 3) {
                 accessoriesAdded = 15;
             }
-            if (rndm == 4) {
+            if (roll == 4) {
                 shoesAdded = 15;
             }
-        } else if (mTemp == 6) {
+        } else if (currentMysteryBox == 6) {
             commonHeading.SetActive(false);
             epicHeading.SetActive(false);
             rareHeading.SetActive(true);
 
             rewardsContainer.SetActive(true);
             // 500 to 599, rounding to 500 to 600.
-            rndm = Random.Range(500, 600);
-            rndm = (int)System.Math.Round(rndm / 10f) * 10;
-            cashAdded = rndm;
+            roll = Random.Range(500, 600);
+            roll = (int)System.Math.Round(roll / 10f) * 10;
+            cashAdded = roll;
 
-            rndm = Random.Range(1, 11);
-            if (rndm > 9) {
+            roll = Random.Range(1, 11);
+            if (roll > 9) {
                 cashAdded = cashAdded * 2;
             }
 
-            rndm = Random.Range(1, 101);
-            if (rndm >= 50) {
+            roll = Random.Range(1, 101);
+            if (roll >= 50) {
                 goldAdded = 4;
             } else {
                 goldAdded = 2;
             }
 
-            rndm = Random.Range(1, 5);
+            roll = Random.Range(1, 5);
 
-            if (rndm == 1) {
+            if (roll == 1) {
                 topAdded = 15;
             }
-            if (rndm == 2) {
+            if (roll == 2) {
                 bottomAdded = 15;
             }
-            if (rndm == 3) {
+            if (roll == 3) {
                 accessoriesAdded = 15;
             }
-            if (rndm == 4) {
+            if (roll == 4) {
                 shoesAdded = 15;
             }
         }
