@@ -157,7 +157,7 @@ public class LeaderboardMenuScript : BaseMenu
         if (obj.Count != 0)
         {
             scoreList = obj;
-            DummyFunction();
+            BuildScoreRows();
             FetchingScoresOverlay.gameObject.SetActive(false);
 
         }
@@ -181,7 +181,7 @@ public class LeaderboardMenuScript : BaseMenu
     /// <summary>
     /// Builds one row per fetched score, each showing its own rank.
     /// </summary>
-    public void DummyFunction()
+    public void BuildScoreRows()
     {
         Debug.Log("DummyFunction::" + scoreList.Count);
         for (int x = 0; x < scoreList.Count; x++)
@@ -190,7 +190,7 @@ public class LeaderboardMenuScript : BaseMenu
 
 
             Debug.Log("Name::" + scoreList[x].displayName + " Rank::" + scoreList[x].rank + " Score::" + scoreList[x].value);
-            GameObject newButton = Instantiate(leaderBoardButtonPrefab) as GameObject;
+            GameObject newButton = Instantiate(leaderBoardButtonPrefab);
             // Rows alternate between fully opaque and fully transparent backgrounds to give
             // striped lines.
             if (x % 2 == 0)
