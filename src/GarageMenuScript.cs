@@ -462,20 +462,20 @@ public class GarageMenuScript : BaseMenu
         {
             // Measured against local wall-clock time, so changing the device clock shortens or
             // lengthens the repair.
-            TimeSpan reperationTime = carsDataList[carIncrementer].CarData.repairEndTime.Subtract(DateTime.Now);
-            if (reperationTime.TotalSeconds > 0)
+            TimeSpan remainingRepairTime = carsDataList[carIncrementer].CarData.repairEndTime.Subtract(DateTime.Now);
+            if (remainingRepairTime.TotalSeconds > 0)
             {
                 // Only the Hours part is shown, so a remaining time of 1 day 2 h 3 min 4 s reads
                 // "02:03:04".
-                string restOfAMinute = string.Format("{0:D2}:{1:D2}:{2:D2}", reperationTime.Hours, reperationTime.Minutes, reperationTime.Seconds);
+                string remainingTimeText = string.Format("{0:D2}:{1:D2}:{2:D2}", remainingRepairTime.Hours, remainingRepairTime.Minutes, remainingRepairTime.Seconds);
 
-                remainingTimeInRepairText.SetText(restOfAMinute);
-                repairingText.SetText("Repairing " + restOfAMinute);
+                remainingTimeInRepairText.SetText(remainingTimeText);
+                repairingText.SetText("Repairing " + remainingTimeText);
 
                 // Car 0 is the tutorial car, so its countdown is mirrored into the tutorial panel.
                 if (carIncrementer == 0)
                 {
-                    GameController.instance.tutorialManager.SetTimeRemainingInRepairText(restOfAMinute);
+                    GameController.instance.tutorialManager.SetTimeRemainingInRepairText(remainingTimeText);
                 }
             }
             else
@@ -889,8 +889,8 @@ public class GarageMenuScript : BaseMenu
         {
             if (GameController.instance.profile.GetRepairTimerEnable())
             {
-                TimeSpan reperationTime = GameController.instance.profile.GetRepairTimerEndValue().Subtract(DateTime.Now);
-                if (reperationTime.TotalSeconds > 0)
+                TimeSpan remainingCooldown = GameController.instance.profile.GetRepairTimerEndValue().Subtract(DateTime.Now);
+                if (remainingCooldown.TotalSeconds > 0)
                 {
                     canShowExpediteButton = false;
                 }
