@@ -331,7 +331,7 @@ public class GearMenuScript : BaseMenu
             Destroy(child.gameObject);
         }
 
-        int customIndex = 0;
+        int equippedElementIndex = 0;
         int itemIndex = 0;
 
         foreach (ClothingItemData itemData in topGear)
@@ -346,7 +346,7 @@ public class GearMenuScript : BaseMenu
             {
                 // Stored 1-based to match the snapper; stays 0 when nothing in the list is
                 // equipped.
-                customIndex = itemIndex + 1;
+                equippedElementIndex = itemIndex + 1;
                 Debug.Log("cloth equipped: " + itemData.name);
             }
 
@@ -354,7 +354,7 @@ public class GearMenuScript : BaseMenu
         }
 
         // Element count and the starting index must be set before SnapToIndex uses them.
-        snapper.SetNumberOfElements(topGear.Count, customIndex);
+        snapper.SetNumberOfElements(topGear.Count, equippedElementIndex);
         inactiveAccessoriesImage.SetActive(true);
         inactiveShirtImage.SetActive(false);
         inactiveBottomImage.SetActive(true);
@@ -362,7 +362,7 @@ public class GearMenuScript : BaseMenu
 
         currentSubmenu = CostumeItemTypes.Top;
 
-        snapper.SnapToIndex(customIndex);
+        snapper.SnapToIndex(equippedElementIndex);
         accessoriesCamera.SetActive(false);
     }
 
@@ -382,7 +382,7 @@ public class GearMenuScript : BaseMenu
         }
 
         int itemIndex = 0;
-        int customIndex = 0; 
+        int equippedElementIndex = 0; 
 
         foreach (ClothingItemData itemData in accessoriesGear)
         {
@@ -394,7 +394,7 @@ public class GearMenuScript : BaseMenu
 
             if(itemData.status == ClothingItemStatus.Equipped)
             {
-                customIndex = itemIndex + 1;
+                equippedElementIndex = itemIndex + 1;
                 Debug.Log("cloth equipped: " + itemData.name);
             }            
 
@@ -406,9 +406,9 @@ public class GearMenuScript : BaseMenu
         inactiveBottomImage.SetActive(true);
         inactiveShoesImage.SetActive(true);
 
-        snapper.SetNumberOfElements(accessoriesGear.Count, customIndex);
+        snapper.SetNumberOfElements(accessoriesGear.Count, equippedElementIndex);
         currentSubmenu = CostumeItemTypes.Accessories;
-        snapper.SnapToIndex(customIndex);
+        snapper.SnapToIndex(equippedElementIndex);
     }
 
     /// <summary>
@@ -429,7 +429,7 @@ public class GearMenuScript : BaseMenu
         }
 
         int itemIndex = 0;
-        int customIndex = 0;
+        int equippedElementIndex = 0;
 
         foreach (ClothingItemData itemData in bottomGear)
         {
@@ -441,7 +441,7 @@ public class GearMenuScript : BaseMenu
 
             if (itemData.status == ClothingItemStatus.Equipped)
             {
-                customIndex = itemIndex + 1;
+                equippedElementIndex = itemIndex + 1;
                 Debug.Log("cloth equipped: " + itemData.name);
             }
 
@@ -453,10 +453,10 @@ public class GearMenuScript : BaseMenu
         inactiveBottomImage.SetActive(false);
         inactiveShoesImage.SetActive(true);
 
-        snapper.SetNumberOfElements(bottomGear.Count, customIndex);
+        snapper.SetNumberOfElements(bottomGear.Count, equippedElementIndex);
         currentSubmenu = CostumeItemTypes.Bottom;
         accessoriesCamera.SetActive(false);
-        snapper.SnapToIndex(customIndex);
+        snapper.SnapToIndex(equippedElementIndex);
     }
 
     /// <summary>
@@ -477,7 +477,7 @@ public class GearMenuScript : BaseMenu
         }
 
         int itemIndex = 0;
-        int customIndex = 0;
+        int equippedElementIndex = 0;
 
         foreach (ClothingItemData itemData in shoesGear)
         {
@@ -489,7 +489,7 @@ public class GearMenuScript : BaseMenu
 
             if (itemData.status == ClothingItemStatus.Equipped)
             {
-                customIndex = itemIndex + 1;
+                equippedElementIndex = itemIndex + 1;
                 Debug.Log("cloth equipped: " + itemData.name);
             }
 
@@ -501,10 +501,10 @@ public class GearMenuScript : BaseMenu
         inactiveBottomImage.SetActive(true);
         inactiveShoesImage.SetActive(false);
 
-        snapper.SetNumberOfElements(shoesGear.Count, customIndex);
+        snapper.SetNumberOfElements(shoesGear.Count, equippedElementIndex);
         currentSubmenu = CostumeItemTypes.Shoes;
         accessoriesCamera.SetActive(false);
-        snapper.SnapToIndex(customIndex);
+        snapper.SnapToIndex(equippedElementIndex);
     }
 
     /// <summary>
